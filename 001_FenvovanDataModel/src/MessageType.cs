@@ -5,9 +5,9 @@ namespace Fenvovan.Data.Model
     public enum MessageType
     {
         /// <summary>
-        /// Error is 0 and Info is 1, so reordering changes stored values.
+        /// Error is 0, Info is 1 and login is 2, so reordering changes stored values.
         /// </summary>
-        Error, Info
+        Error, Info, login
     }
    
 }

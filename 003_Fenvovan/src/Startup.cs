@@ -2,7 +2,6 @@ using System.Linq;
 using System.Reflection;
 using System.Text;
 using AutoMapper;
-using AutoQueryable;
 using Fenvovan.Api.Common.Email;
 using Fenvovan.Data.Access.DAL;
 using Fenvovan.Filters;

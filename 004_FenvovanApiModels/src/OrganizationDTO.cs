@@ -1,4 +1,3 @@
-using Fenvovan.Data.Model.Model;
 using Microsoft.AspNetCore.Http;
 using System;
 using System.Collections.Generic;

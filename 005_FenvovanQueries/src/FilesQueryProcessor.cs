@@ -2,7 +2,6 @@ using Fenvovan.Data.Access.DAL;
 using Fenvovan.Data.Model;
 using Fenvovan.Api.Models;
 using Microsoft.EntityFrameworkCore;
-using Fenvovan.Api.Common.Messages;
 using Fenvovan.Api.Common.Exceptions;
 using Fenvovan.Api.Common.Email;
 using Microsoft.Extensions.Options;

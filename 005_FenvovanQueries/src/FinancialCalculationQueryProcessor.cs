@@ -1,5 +1,4 @@
 using Fenvovan.Data.Access.DAL;
-using Fenvovan.Api.Common.Constants;
 using Fenvovan.Api.Common.Exceptions;
 using Fenvovan.Data.Model;
 using System;
@@ -9,7 +8,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Fenvovan.Api.Models;
-using Fenvovan.Api.Common.Repository;
 
 namespace Fenvovan.Queries
 {

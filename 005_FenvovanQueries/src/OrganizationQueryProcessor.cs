@@ -957,6 +957,21 @@ namespace Fenvovan.Queries
 
         }
 
+        public IQueryable<Organization> Get()
+        {
+            return GetQuery();
+        }
+
+        /// <summary>
+        /// The organizations waiting for a reviewer: the first risk reviewer gets those under Risk Review I,
+        /// the final risk reviewer those under Risk Review II, and every other user type gets them all.
+        /// </summary>
+        public IQueryable<Organization> GetRecords(string usertype)
+        {
+            var status = usertype == "RiskUser" ? "Under Risk Review I" : usertype == "RiskUser2" ? "Under Risk Review II" : null;
+            return status == null ? GetQuery() : GetQuery().Where(x => x.PreQualification_Status == status);
+        }
+
         public IQueryable<Risk> GetRisk(int id)
         {
             var result = GetQuery1().Where(x => x.OrganizationId == id);

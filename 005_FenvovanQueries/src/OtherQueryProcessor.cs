@@ -12,7 +12,6 @@ using Fenvovan.Api.Common.Exceptions;
 using Fenvovan.Api.Common;
 using Microsoft.Extensions.Configuration;
 using System.IO;
-using Fenvovan.Api.Common.Model;
 
 namespace Fenvovan.Queries
 {

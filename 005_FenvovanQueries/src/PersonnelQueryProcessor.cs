@@ -1,6 +1,5 @@
 using Fenvovan.Api.Common;
 using Fenvovan.Api.Common.Exceptions;
-using Fenvovan.Api.Common.Model;
 using Fenvovan.Api.Models;
 using Fenvovan.Data.Access.DAL;
 using Fenvovan.Data.Model;

@@ -2,7 +2,6 @@ using Fenvovan.Api.Common;
 using Fenvovan.Api.Common.Email;
 using Fenvovan.Api.Common.Exceptions;
 using Fenvovan.Api.Models;
-using Fenvovan.Api.Models.SearchCriteria;
 using Fenvovan.Data.Access.DAL;
 using Fenvovan.Data.Model;
 

@@ -1,4 +1,3 @@
-using AutoQueryable.Extensions;
 using Fenvovan.Api.Common.Email;
 using Fenvovan.Api.Models;
 using Fenvovan.Filters;

@@ -10,6 +10,13 @@ namespace Fenvovan.Migrations
     public partial class safetyfinancialcalucations : Migration
     {
         /// <summary>
+        /// Empty constructor; the attributes let EF Core tooling bind this migration to
+        /// FenvovanContext and order it by ID.
+        /// </summary>
+        public safetyfinancialcalucations() {
+        }
+
+        /// <summary>
         /// The two tables share no keys and are created independently, so their order here carries
         /// no dependency. Both carry the same audit set. ModifiedDate, CreatedByUserId and IsActive
         /// are non-nullable with no database default, so every insert must supply them.
@@ -138,6 +145,20 @@ namespace Fenvovan.Migrations
                     // 1 is the only constraint and the only index.
                     table.PrimaryKey("PK_SafetyCalculations", x => x.Id);
                 });
+        }
+
+        /// <summary>
+        /// Rolling back deletes both tables and every row in them; EF Core keeps no copy, so
+        /// calculation data cannot be recovered by reapplying the migration.
+        /// </summary>
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            // Tables are dropped independently; nothing shown links them.
+            migrationBuilder.DropTable(
+                name: "FinancialCalculations");
+
+            migrationBuilder.DropTable(
+                name: "SafetyCalculations");
         }
     }
 }
