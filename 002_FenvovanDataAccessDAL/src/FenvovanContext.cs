@@ -41,5 +41,13 @@ namespace Fenvovan.Data.Access.DAL
         public DbSet<Summary> Summary { get; set; }
         public DbSet<SafetyCalculation> SafetyCalculation { get; set; }
         public DbSet<FinancialCalculation> FinancialCalculation { get; set; }
+
+        /// <summary>
+        /// Money and ratio columns are decimal(18,6), as in the first calculation tables.
+        /// </summary>
+        protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+        {
+            configurationBuilder.Properties<decimal>().HavePrecision(18, 6);
+        }
     }
 }

@@ -9,6 +9,7 @@ using Fenvovan.Helpers;
 using Fenvovan.Maps;
 using Fenvovan.Queries;
 using Fenvovan.Service;
+using Fenvovan.Stubs;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.EntityFrameworkCore;
@@ -33,13 +34,16 @@ namespace Fenvovan
 
 		public IConfiguration Configuration { get; }
 
+		private bool UsesStandIn => Configuration["DatabaseProvider"] == "Sqlite";
+
 		// This method gets called by the runtime. Use this method to add services to the container.
 		public void ConfigureServices(IServiceCollection services)
 		{
 			// Services for DAL.
 			var connectionString = Configuration.GetConnectionString("con");
-			services.AddDbContextPool<FenvovanContext>(options => options.UseSqlServer(connectionString,
-				b => b.MigrationsAssembly("Fenvovan")));
+			// "DatabaseProvider": "Sqlite" selects the SQL Server stand-in of stubs/.
+			services.AddDbContextPool<FenvovanContext>(options => { if (UsesStandIn) options.UseSqlServerStandIn(connectionString); else options.UseSqlServer(connectionString,
+				b => b.MigrationsAssembly("Fenvovan")); });
 			services.AddScoped<IUnitOfWork>(ctx => new EFUnitOfWork(ctx.GetRequiredService<FenvovanContext>()));
 			services.AddScoped<UnitOfWorkFilterAttribute>();
 
@@ -130,7 +134,7 @@ namespace Fenvovan
 			using (var serviceScope = serviceScopeFactory.CreateScope())
 			{
 				var dbContext = serviceScope.ServiceProvider.GetService<FenvovanContext>();
-				dbContext.Database.Migrate();
+				if (UsesStandIn) dbContext.Database.EnsureCreated(); else dbContext.Database.Migrate();
 			}
 		}
        
