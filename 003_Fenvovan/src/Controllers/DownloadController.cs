@@ -48,7 +48,8 @@ namespace Fenvovan.Controllers
         {
             var fileName1 = FileName;
             var documentsPath = Path.GetFullPath(_hostingEnvironment.ContentRootPath + @"\Documents\");
-            var filePath = Path.GetFullPath(documentsPath + id.ToString() + @"\" + ScreenName + @"\" + FileName);
+            // Path.Combine joins the file name as the upload did: with "\" on Windows, "/" elsewhere.
+            var filePath = Path.GetFullPath(Path.Combine(documentsPath + id.ToString() + @"\" + ScreenName, FileName));
 
             if (!filePath.StartsWith(documentsPath, StringComparison.OrdinalIgnoreCase))
             {
