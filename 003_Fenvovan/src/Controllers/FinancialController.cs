@@ -57,7 +57,7 @@ namespace Fenvovan.Controllers
            string RiskUserName = _Configuration["RiskUserName"].ToString();
            string RiskUserMail = _Configuration["RiskUserMail"].ToString();
            string MBPLink= _Configuration["MBPLink"].ToString();
-            var item = requestModel.Id != 0 ? _query.Get(requestModel.Id).FirstOrDefault() : null;
+            var item = requestModel.Id != 0 ? _query.Get().FirstOrDefault(x => x.Id == requestModel.Id) : null;
             if (item == null)
             {
                 item = await _query.Create(requestModel, RiskUserName, RiskUserMail, MBPLink);
