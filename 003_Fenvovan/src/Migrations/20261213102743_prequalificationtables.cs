@@ -8,7 +8,8 @@ using Microsoft.EntityFrameworkCore.Migrations;
 namespace Fenvovan.Migrations
 {
     /// <summary>
-    /// Creates every table of the current model. Generated with dotnet-ef against SQL Server.
+    /// Creates every table of the current model. Generated with dotnet-ef against SQL Server; the three
+    /// stored procedures that EFUnitOfWork calls are added at the end.
     /// </summary>
     [DbContext(typeof(FenvovanContext))]
     [Migration("20261213102743_prequalificationtables")]
@@ -772,11 +773,19 @@ namespace Fenvovan.Migrations
                 name: "IX_Files_SuretyId",
                 table: "Files",
                 column: "SuretyId");
+
+            migrationBuilder.Sql(StoredProcedures.calculate_FinancialGrades);
+            migrationBuilder.Sql(StoredProcedures.calculate_FinancialGrades_Interim);
+            migrationBuilder.Sql(StoredProcedures.calculate_SafetyGrade);
         }
 
         /// <inheritdoc />
         protected override void Down(MigrationBuilder migrationBuilder)
         {
+            migrationBuilder.Sql("DROP PROCEDURE calculate_FinancialGrades");
+            migrationBuilder.Sql("DROP PROCEDURE calculate_FinancialGrades_Interim");
+            migrationBuilder.Sql("DROP PROCEDURE calculate_SafetyGrade");
+
             migrationBuilder.DropTable(
                 name: "Companies");
 
