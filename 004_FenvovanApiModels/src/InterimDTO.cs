@@ -5,6 +5,8 @@ namespace Fenvovan.Api.Models
     /// </summary>
     public class InterimDTO
     {
+        public int Id { get; set; }
+
         public int CompanyID { get; set; }
 
         public int TaxId { get; set; }

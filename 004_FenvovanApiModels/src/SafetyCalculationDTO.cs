@@ -8,6 +8,7 @@ namespace Fenvovan.Api.Models
     /// </summary>
     public class SafetyCalculationDTO
     {
+        public int Id { get; set; }
         public int? CompanyId { get; set; }
         public int? Year { get; set; }
         public string? SafetyOfficer { get; set; }

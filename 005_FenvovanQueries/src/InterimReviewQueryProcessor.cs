@@ -75,7 +75,7 @@ namespace Fenvovan.Queries
             if (interimReview != null)
             {
                 interimReview = mapInterim(model, interimReview);
-                _uow.Add(interimReview);
+                _uow.Update(interimReview);
                 await _uow.CommitAsync();
             }
             return interimReview;

@@ -194,6 +194,7 @@ namespace Fenvovan.Queries
             var companiesJoin = (from model in companies
                                  select new SafetyCalculationDTO
                                  {
+                                     Id = model.Id,
                                      AdditionalAttachments = model.AdditionalAttachments,
                                      CalculatedSafetyGrade = model.CalculatedSafetyGrade,
                                      CompanyId = model.CompanyId,
