@@ -18,10 +18,17 @@ namespace Fenvovan.Tests
     {
         public SimpleSmtpServer Smtp { get; } = SimpleSmtpServer.Start();
 
-        public string ContentRoot { get; } = Directory.CreateTempSubdirectory("fenvovan-").FullName;
+        /// <summary>
+        /// The content root is a folder inside a temp folder of its own, so that the upload folders,
+        /// whose backslash paths Linux reads as names beside the content root, are deleted with it.
+        /// </summary>
+        private readonly string _temp = Directory.CreateTempSubdirectory("fenvovan-").FullName;
+
+        public string ContentRoot => Path.Combine(_temp, "app");
 
         public FenvovanFactory()
         {
+            Directory.CreateDirectory(ContentRoot);
             var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_Fenvovan"));
             foreach (var file in Directory.GetFiles(project, "appsettings*.json"))
             {
@@ -50,7 +57,7 @@ namespace Fenvovan.Tests
             base.Dispose(disposing);
             Smtp.Stop();
             SqliteConnection.ClearAllPools();
-            if (Directory.Exists(ContentRoot)) Directory.Delete(ContentRoot, true);
+            if (Directory.Exists(_temp)) Directory.Delete(_temp, true);
         }
     }
 }
