@@ -69,7 +69,7 @@ namespace Fenvovan.Api.Common.Email
                         using (var ms = new MemoryStream())
                         {
                             file.CopyTo(ms);
-                            builder.Attachments.Add(file.FileName, ms.ToArray(), ContentType.Parse(file.ContentType ?? "application/octet-stream"));
+                            builder.Attachments.Add(file.FileName, ms.ToArray(), ContentType.Parse(string.IsNullOrEmpty(file.ContentType) ? "application/octet-stream" : file.ContentType));
                         }
                     }
                 }
