@@ -29,7 +29,8 @@ namespace Fenvovan.Data.Access.DAL
     /// A from 8, B from 6, C from 4, D below.
     /// Safety, for the rows of the year of @date: SafetyOfficerScore, SafetyProgramScore and
     /// DrugAlcoholPolicyScore 10 for the answer "yes", else 0; EMRScore above 0 up to 0.8: 40, up to 1.0:
-    /// 30, up to 1.2: 20, else 0; TRIRScore from 0 up to 1.5: 30, up to 3.0: 20, up to 4.5: 10, else 0;
+    /// 30, up to 1.2: 20, else 0; TRIRScore from the TRIR that the statement entered, which the processor
+    /// keeps on the row of the year before: from 0 up to 1.5: 30, up to 3.0: 20, up to 4.5: 10, else 0;
     /// SafetyScore their sum, 0 to 100; CalculatedSafetyGrade A from 80, B from 60, C from 40, D below.
     /// In SQLite, the stand-in, decimal columns hold text: they are cast before comparisons, and every
     /// division is a decimal one.
@@ -49,8 +50,9 @@ UPDATE SafetyCalculation SET
     DrugAlcoholPolicyScore = CASE WHEN LOWER(DrugAlcoholPolicy) = 'yes' THEN '10' ELSE '0' END,
     EMRScore = CASE WHEN CAST(EMR AS decimal(18,6)) <= 0 THEN 0 WHEN CAST(EMR AS decimal(18,6)) <= 0.8 THEN 40
         WHEN CAST(EMR AS decimal(18,6)) <= 1.0 THEN 30 WHEN CAST(EMR AS decimal(18,6)) <= 1.2 THEN 20 ELSE 0 END,
-    TRIRScore = CASE WHEN CAST(TRIR AS decimal(18,6)) < 0 THEN 0 WHEN CAST(TRIR AS decimal(18,6)) <= 1.5 THEN 30
-        WHEN CAST(TRIR AS decimal(18,6)) <= 3.0 THEN 20 WHEN CAST(TRIR AS decimal(18,6)) <= 4.5 THEN 10 ELSE 0 END
+    TRIRScore = COALESCE((SELECT MAX(CASE WHEN CAST(Earlier.TRIR AS decimal(18,6)) < 0 THEN 0 WHEN CAST(Earlier.TRIR AS decimal(18,6)) <= 1.5 THEN 30
+        WHEN CAST(Earlier.TRIR AS decimal(18,6)) <= 3.0 THEN 20 WHEN CAST(Earlier.TRIR AS decimal(18,6)) <= 4.5 THEN 10 ELSE 0 END)
+        FROM SafetyCalculation AS Earlier WHERE Earlier.TaxId = @TaxId AND Earlier.VendorId = @VendorId AND Earlier.Year = YEAR(@date) - 1), 0)
 WHERE TaxId = @TaxId AND VendorId = @VendorId AND Year = YEAR(@date);
 UPDATE SafetyCalculation SET
     SafetyScore = SafetyOfficerScore + SafetyProgramScore + CAST(DrugAlcoholPolicyScore AS int) + EMRScore + TRIRScore

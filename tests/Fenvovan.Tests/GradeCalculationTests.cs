@@ -1,9 +1,5 @@
 using Fenvovan.Api.Models;
-using Fenvovan.Data.Access.DAL;
-using Fenvovan.Data.Model;
-using Microsoft.EntityFrameworkCore;
-using Microsoft.Extensions.DependencyInjection;
-using System;
+using Fenvovan.Api.Models.Common;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -103,15 +99,16 @@ namespace Fenvovan.Tests
         [Fact]
         public async Task Safety_calculate_scores_the_rows_of_the_year_of_the_date()
         {
+            var client = await Api.SignedIn(_factory);
             var company = NewCompany();
-            var row = SafetyRow(company, 2023, "yes", "yes", "yes", 0.75m, 1.2m);
-            var earlierYear = SafetyRow(company, 2022, "yes", "yes", "yes", 0.75m, 1.2m);
-            var otherVendor = SafetyRow(NewCompany(), 2023, "yes", "yes", "yes", 0.75m, 1.2m);
-            AddSafetyRows(row, earlierYear, otherVendor);
+            var other = NewCompany();
+            await SaveSafety(client, company, "yes", "yes", "yes", 0.75m, 1.2m);
+            await SaveSafety(client, other, "yes", "yes", "yes", 0.75m, 1.2m);
 
-            await Calculate(await Api.SignedIn(_factory), company, "2023-12-31", "safety");
+            await Calculate(client, company, "2023-12-31", "safety");
 
-            var graded = SafetyRowById(row.Id);
+            var rows = await SafetyRows(client);
+            var graded = rows.Single(s => s.VendorId == company && s.Year == 2023);
             Assert.Equal(10, graded.SafetyOfficerScore);
             Assert.Equal(10, graded.SafetyProgramScore);
             Assert.Equal("10", graded.DrugAlcoholPolicyScore);
@@ -119,8 +116,8 @@ namespace Fenvovan.Tests
             Assert.Equal(30, graded.TRIRScore);
             Assert.Equal(100, graded.SafetyScore);
             Assert.Equal("A", graded.CalculatedSafetyGrade);
-            Assert.Null(SafetyRowById(earlierYear.Id).CalculatedSafetyGrade);
-            Assert.Null(SafetyRowById(otherVendor.Id).SafetyScore);
+            Assert.Null(rows.Single(s => s.VendorId == company && s.Year == 2022).CalculatedSafetyGrade);
+            Assert.Null(rows.Single(s => s.VendorId == other && s.Year == 2023).SafetyScore);
         }
 
         /// <summary>
@@ -191,8 +188,8 @@ namespace Fenvovan.Tests
         }
 
         /// <summary>
-        /// EMR and TRIR at the edges of their bands and safety scores at the edges of the grades. An EMR of 0
-        /// or none earns no points.
+        /// EMR and the entered TRIR at the edges of their bands and safety scores at the edges of the grades.
+        /// An EMR of 0 or none earns no points, and so does no TRIR.
         /// </summary>
         [Theory]
         [InlineData("yes", "yes", "yes", 0.8, 1.5, 40, 30, 100, "A")]
@@ -207,13 +204,13 @@ namespace Fenvovan.Tests
         public async Task Safety_bands_at_their_edges(string officer, string program, string policy, double? emr, double? trir,
             int emrScore, int trirScore, int safetyScore, string grade)
         {
+            var client = await Api.SignedIn(_factory);
             var company = NewCompany();
-            var row = SafetyRow(company, 2023, officer, program, policy, (decimal?)emr, (decimal?)trir);
-            AddSafetyRows(row);
+            await SaveSafety(client, company, officer, program, policy, (decimal?)emr, (decimal?)trir);
 
-            await Calculate(await Api.SignedIn(_factory), company, "2023-12-31", "safety");
+            await Calculate(client, company, "2023-12-31", "safety");
 
-            var graded = SafetyRowById(row.Id);
+            var graded = (await SafetyRows(client)).Single(s => s.VendorId == company && s.Year == 2023);
             Assert.Equal(emrScore, graded.EMRScore);
             Assert.Equal(trirScore, graded.TRIRScore);
             Assert.Equal(safetyScore, graded.SafetyScore);
@@ -260,31 +257,22 @@ namespace Fenvovan.Tests
                 statement.ProfitabilityScore, statement.OperationEfficiencyScore }.Select(score => score?.ToString("0.##", CultureInfo.InvariantCulture)));
         }
 
-        private static SafetyCalculation SafetyRow(int company, int year, string officer, string program, string policy, decimal? emr, decimal? trir)
-        {
-            return new SafetyCalculation
-            {
-                TaxId = 900000000 + company, VendorId = company, CompanyId = company, Year = year,
-                SafetyOfficer = officer, SafetyProgram = program, DrugAlcoholPolicy = policy, EMR = emr, TRIR = trir,
-                CreatedDate = DateTime.Now, UpdatedDate = DateTime.Now
-            };
-        }
-
         /// <summary>
-        /// Safety rows are saved through the context: the program has no controller for them yet.
+        /// Saves the company's 2023 safety statement; the processor keeps the entered TRIR on the 2022 row.
         /// </summary>
-        private void AddSafetyRows(params SafetyCalculation[] rows)
+        private static async Task SaveSafety(HttpClient client, int company, string officer, string program, string policy, decimal? emr, decimal? trir)
         {
-            using var scope = _factory.Services.CreateScope();
-            var context = scope.ServiceProvider.GetRequiredService<FenvovanContext>();
-            context.SafetyCalculation.AddRange(rows);
-            context.SaveChanges();
+            await Api.Json(await client.PostAsJsonAsync("api/SafetyCalculation", new
+            {
+                TaxId = 900000000 + company, VendorId = company, CompanyId = company, Year = 2023,
+                SafetyOfficer = officer, SafetyProgram = program, DrugAlcoholPolicy = policy, EMR = emr, EMR1 = 1.15m, EMR2 = 0.7m,
+                TRIR = trir, TRIR1 = 5.0m, TRIR2 = 1.1m
+            }));
         }
 
-        private SafetyCalculation SafetyRowById(int id)
+        private static async Task<SafetyCalculationDTO[]> SafetyRows(HttpClient client)
         {
-            using var scope = _factory.Services.CreateScope();
-            return scope.ServiceProvider.GetRequiredService<FenvovanContext>().SafetyCalculation.AsNoTracking().Single(s => s.Id == id);
+            return (await client.GetFromJsonAsync<DataResult<SafetyCalculationDTO>>("api/SafetyCalculation")).Data;
         }
     }
 }

@@ -120,8 +120,11 @@ namespace Fenvovan.Tests
             Assert.Equal(0, (await Api.Json(await client.GetAsync($"/api/Comments/{id}/safety/7"))).GetArrayLength());
 
             fields["Comment"] = "Signed copy received";
-            Assert.Equal("Signed copy received", (await Api.Json(await client.PutAsync($"/api/Comments/{commentId}", Api.Form(fields)))).GetProperty("comment").GetString());
-            Assert.Contains((await Api.Json(await client.GetAsync("/api/Comments"))).GetProperty("data").EnumerateArray(), c => c.GetProperty("id").GetInt32() == commentId);
+            fields["UpdatedBy"] = "Tom";
+            var updated = await Api.Json(await client.PutAsync($"/api/Comments/{commentId}", Api.Form(fields)));
+            Assert.Equal("Signed copy received Tom", $"{updated.GetProperty("comment")} {updated.GetProperty("updatedBy")}");
+            Assert.Contains((await Api.Json(await client.GetAsync("/api/Comments"))).GetProperty("data").EnumerateArray(),
+                c => c.GetProperty("id").GetInt32() == commentId && $"{c.GetProperty("createdBy")} {c.GetProperty("updatedBy")}" == "Rita Tom");
             (await client.DeleteAsync($"/api/Comments/{commentId}")).EnsureSuccessStatusCode();
             Assert.Equal(HttpStatusCode.InternalServerError, (await client.GetAsync($"/api/Comments/{id}/financial/7")).StatusCode);
         }

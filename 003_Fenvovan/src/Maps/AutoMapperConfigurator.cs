@@ -5,8 +5,9 @@ using Fenvovan.Data.Model;
 namespace Fenvovan.Maps
 {
     /// <summary>
-    /// One map for every entity the controllers hand back as a DTO. Members are matched by name; the
-    /// few whose names differ are mapped by hand.
+    /// One map for every entity the controllers hand back as a DTO. Members are matched by name, the
+    /// entities' CreateUser and UpdatedUser also as the DTOs' CreatedBy and UpdatedBy; the few others whose
+    /// names differ are mapped by hand.
     /// </summary>
     public static class AutoMapperConfigurator
     {
@@ -14,6 +15,8 @@ namespace Fenvovan.Maps
         {
             return new MapperConfiguration(cfg =>
             {
+                cfg.ReplaceMemberName("CreateUser", "CreatedBy");
+                cfg.ReplaceMemberName("UpdatedUser", "UpdatedBy");
                 cfg.CreateMap<Files, FilesDTO>();
                 cfg.CreateMap<Comments, CommentsDTO>();
                 cfg.CreateMap<Experience, ExperienceDTO>();
