@@ -17,7 +17,7 @@ namespace Fenvovan.Data.Access.DAL
         public DbContext Context => _context;
         public ITransaction BeginTransaction(IsolationLevel isolationLevel = IsolationLevel.Snapshot)
         {
-            return new DbTransaction(_context.Database.BeginTransaction());
+            return new DbTransaction(_context.Database.BeginTransaction(isolationLevel));
         }
 
         public void Add<T>(T obj) where T : class
