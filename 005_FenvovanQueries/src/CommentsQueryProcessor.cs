@@ -127,6 +127,7 @@ namespace Fenvovan.Queries
             comments.PersonnelId = model.PersonnelId;
             comments.SafetyId = model.SafetyId;
             comments.SignatureId = model.SignatureId;
+            comments.ExperienceId = model.ExperienceId;
             comments.SuretyId = model.SuretyId;
             _uow.Update(comments);
             await _uow.CommitAsync();
@@ -178,27 +179,27 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+                    var request = _httpContextAccessor.HttpContext.Request;
+
+                    var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
+
+                    filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + comment.CompanyId.ToString() + "/Comment/" + filename;
+
+                    Files = new Files
+                    {
+                        CommentId = comment.Id,
+                        Screen_Type = "Comment",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = System.DateTime.Now,
+                        UpdatedDate = System.DateTime.Now,
+                        CreateUser = "",
+                        UpdatedUser = ""
+                    };
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-                var request = _httpContextAccessor.HttpContext.Request;
-
-                var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
-
-                filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + comment.CompanyId.ToString() + "/Comment/" + filename;
-
-                Files = new Files
-                {
-                    CommentId = comment.Id,
-                    Screen_Type = "Comment",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = System.DateTime.Now,
-                    UpdatedDate = System.DateTime.Now,
-                    CreateUser = "",
-                    UpdatedUser = ""
-                };
-                _uow.Add(Files);
-                await _uow.CommitAsync();
             }
             return Files;
         }

@@ -56,7 +56,7 @@ namespace Fenvovan.Queries
 
             var Company = new Company
             {
-                CompanyName = model.CompanyName,
+                CompanyName = CompanyName,
                 Country = model.Country,
                 Address1 = model.Address1,
                 Address2 = model.Address2,

@@ -87,6 +87,11 @@ namespace Fenvovan.Queries
                 else
                 {
                     var UpdateExperience = GetQuery().FirstOrDefault(x => x.Id == item.Id);
+                    if (UpdateExperience == null)
+                    {
+                        throw new NotFoundException("Experience Details not found");
+                    }
+                    Experience = UpdateExperience;
                     UpdateExperience.Type = item.Type;
                     UpdateExperience.ProjectName = item.ProjectName;
                     UpdateExperience.IsOwner = item.IsOwner;
@@ -105,7 +110,7 @@ namespace Fenvovan.Queries
                 }
             }
 
-            Experience Reference1 = GetQuery().FirstOrDefault(x => x.CompanyId == model.CompanyId);
+            Experience Reference1 = GetQuery().FirstOrDefault(x => x.Id == Experience.Id);
 
             return (Reference1);
         }

@@ -286,12 +286,9 @@ namespace Fenvovan.Queries
                 organization.UpdatedDate = DateTime.Now;
                 organization.UpdatedUser = interimDTO.ModifiedBy;
                 _uow.Update(organization);
-                // The organization change and the review change are each handed to CommitAsync,
-                // and the method blocks until both tasks finish.
-                var orgTask = _uow.CommitAsync();
+                // The organization change and the review change are saved in one commit.
                 _uow.Update(interimReview);
-                var interimTask = _uow.CommitAsync();
-                Task.WaitAll(orgTask, interimTask);
+                _uow.Commit();
                 return true;
             }
             catch (Exception)

@@ -211,7 +211,7 @@ namespace Fenvovan.Queries
 
             if (model.cpa_auditReviewed != null)
             {
-                File_Type = "cpa_auditReviewed";
+                File_Type = "CPA_Upload";
                 var files = await SaveFiles(model.cpa_auditReviewed, Financial, File_Type);
 
             }
@@ -323,28 +323,28 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+
+                    var request = _httpContextAccessor.HttpContext.Request;
+                    var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
+
+                    filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + financial.CompanyId.ToString() + "/Financial/" + filename;
+
+                    Files = new Files
+                    {
+                        FinancialId = financial.Id,
+                        Screen_Type = "Financial",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = DateTime.Now,
+                        UpdatedDate = DateTime.Now,
+                        CreateUser = "",
+                        UpdatedUser = ""
+
+                    };
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-
-                var request = _httpContextAccessor.HttpContext.Request;
-                var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
-
-                filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + financial.CompanyId.ToString() + "/Financial/" + filename;
-
-                Files = new Files
-                {
-                    FinancialId = financial.Id,
-                    Screen_Type = "Financial",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = DateTime.Now,
-                    UpdatedDate = DateTime.Now,
-                    CreateUser = "",
-                    UpdatedUser = ""
-
-                };
-                _uow.Add(Files);
-                await _uow.CommitAsync();
             }
 
 

@@ -40,12 +40,12 @@ namespace Fenvovan.Queries
             interimReview.CompanyId = model.CompanyID;
             interimReview.VendorId = model.VendorId;
             interimReview.TaxId = model.TaxId;
-            interimReview.CreateUser = model.ModifiedBy;
+            interimReview.CreateUser = interimReview.Id == 0 ? model.ModifiedBy : interimReview.CreateUser;
             interimReview.UpdatedUser = model.ModifiedBy;
             interimReview.IsDeleted = false;
-            interimReview.CreatedDate = DateTime.Now;
+            interimReview.CreatedDate = interimReview.Id == 0 ? DateTime.Now : interimReview.CreatedDate;
             interimReview.UpdatedDate = DateTime.Now;
-            interimReview.InterimStartDate = DateTime.Now;
+            interimReview.InterimStartDate = interimReview.Id == 0 ? DateTime.Now : interimReview.InterimStartDate;
             return interimReview;
         }
         public async Task Delete(int id)

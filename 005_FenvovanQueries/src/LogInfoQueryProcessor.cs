@@ -32,7 +32,7 @@ namespace Fenvovan.Queries
 
         public IList<Loginfo> Get(string Company, string TaxId, string VendorID)
         {
-            var query = GetQuery().Where(x => x.TaxId == TaxId && x.VendorID == VendorID);
+            var query = GetQuery().Where(x => x.TaxId == TaxId && x.VendorID == VendorID && (string.IsNullOrEmpty(Company) || x.Company == Company));
             return query.OrderByDescending(a => a.CreatedDate).Take(5).ToList();
         }
 

@@ -111,7 +111,7 @@ namespace Fenvovan.Queries
                 if (s == "Upcoming Prequalification Renewal" || s == "Expired")
                 {
                     var Statuslst = PrequalRenewalsStatuses.Where(c => c.status == s);
-                    var count = s == "Expired" ? Statuslst.Count() : Statuslst.Where(d => d.ExpiryData > DateTime.Now.AddMonths(-1)).Count();
+                    var count = s == "Expired" ? Statuslst.Count() : Statuslst.Where(d => d.ExpiryData < DateTime.Now.AddMonths(1)).Count();
                     StatusList.Add(new StatusCountDTO() { Status = s, SCount = count });
 
 
@@ -432,10 +432,10 @@ namespace Fenvovan.Queries
                                                    !string.IsNullOrEmpty(a.Criminal_Indictment_Info))
                                                && ((a.Is_Violation_Of_State == "no") ||
                                                    (a.Is_Violation_Of_State == "yes") &&
-                                                   !string.IsNullOrEmpty(a.Is_Violation_Of_State))
+                                                   !string.IsNullOrEmpty(a.Violation_Of_State_Info))
                                                && ((a.Is_Federal == "no") ||
                                                    (a.Is_Federal == "yes") &&
-                                                   !string.IsNullOrEmpty(a.Is_Federal))
+                                                   !string.IsNullOrEmpty(a.Federal_Info))
                                                && !string.IsNullOrEmpty(a.Work_Types))
                                           ? "Completed"
                                           : "Inprogress";
@@ -1121,28 +1121,28 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+
+
+                    //SAVE IN FILE DB TABLE
+                    var request = this._httpContextAccessor.HttpContext.Request;
+                    var absoluteUri = $"{request.Scheme}://{request.Host.ToUriComponent()}";
+                    filePath = absoluteUri + "/" + this._Configuration["applicationIISName"].ToString()+ "api/Download/DownloadPdfFile/" + Organization.Id.ToString() + "/Organization/" + filename;
+                    Files = new Files
+                    {
+                        OrganizationId = Organization.Id,
+                        Screen_Type = "Organization",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = DateTime.Now,
+                        UpdatedDate = DateTime.Now,
+                        CreateUser = "",
+                        UpdatedUser = ""
+                    };
+
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-
-
-                //SAVE IN FILE DB TABLE
-                var request = this._httpContextAccessor.HttpContext.Request;
-                var absoluteUri = $"{request.Scheme}://{request.Host.ToUriComponent()}";
-                filePath = absoluteUri + "/" + this._Configuration["applicationIISName"].ToString()+ "api/Download/DownloadPdfFile/" + Organization.Id.ToString() + "/Organization/" + filename;
-                Files = new Files
-                {
-                    OrganizationId = Organization.Id,
-                    Screen_Type = "Organization",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = DateTime.Now,
-                    UpdatedDate = DateTime.Now,
-                    CreateUser = "",
-                    UpdatedUser = ""
-                };
-
-                _uow.Add(Files);
-                await _uow.CommitAsync();
             }
             return Files;
         }
@@ -1465,7 +1465,7 @@ namespace Fenvovan.Queries
                 if (model.PreQualification_Status != "Reviewed & Prequalified")
                 {
 
-                    if (model.PreQualification_Status.ToUpper() != "ADDITIONAL DETAILS REQUEST")
+                    if (model.PreQualification_Status.ToUpper() != "ADDITIONAL INFO NEEDED FROM SUBCONTRACTOR")
                     {
                         mailcontent = Fill_Reviewer_2_Content(RiskUserName, SubContractorName, SubContractorVendorID, MBPLink);
                         var Mail = new MailRequest

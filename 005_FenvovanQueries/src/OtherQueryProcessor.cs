@@ -122,9 +122,7 @@ namespace Fenvovan.Queries
             Other.Is_Suspended = model.Is_Suspended;
             Other.Suspended_info = model.Suspended_info;
             Other.IsDeleted = false;
-            Other.CreatedDate = DateTime.Now;
             Other.UpdatedDate = DateTime.Now;
-            Other.CreateUser = "";
             Other.UpdatedUser = "";
             Other.UpdatedUser = "";
 
@@ -181,24 +179,24 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+                    var request = _httpContextAccessor.HttpContext.Request;
+                    var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
+                    filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + other.CompanyId + "/Other/"  +filename;
+                    Files = new Files
+                    {
+                        OtherId = other.Id,
+                        Screen_Type = "Other",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = DateTime.Now,
+                        UpdatedDate = DateTime.Now,                    
+                        CreateUser = "",
+                        UpdatedUser = ""
+                    };
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-                var request = _httpContextAccessor.HttpContext.Request;
-                var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
-                filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + other.CompanyId + "/Other/"  +filename;
-                Files = new Files
-                {
-                    OtherId = other.Id,
-                    Screen_Type = "Other",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = DateTime.Now,
-                    UpdatedDate = DateTime.Now,                    
-                    CreateUser = "",
-                    UpdatedUser = ""
-                };
-                _uow.Add(Files);
-                await _uow.CommitAsync();
             }
             return Files;
         }

@@ -210,24 +210,24 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+                    var request = _httpContextAccessor.HttpContext.Request;
+                    var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
+                    filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + personnel.CompanyId + "/Personnel/"  + filename;
+                    Files = new Files
+                    { 
+                        PersonnelId = personnel.Id,
+                        Screen_Type = "Personnel",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = DateTime.Now,
+                        UpdatedDate = DateTime.Now,                    
+                        CreateUser = "",
+                        UpdatedUser = ""
+                    };
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-                var request = _httpContextAccessor.HttpContext.Request;
-                var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
-                filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + personnel.CompanyId + "/Personnel/"  + filename;
-                Files = new Files
-                { 
-                    PersonnelId = personnel.Id,
-                    Screen_Type = "Personnel",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = DateTime.Now,
-                    UpdatedDate = DateTime.Now,                    
-                    CreateUser = "",
-                    UpdatedUser = ""
-                };
-                _uow.Add(Files);
-                await _uow.CommitAsync();
             }
             return Files;
         }

@@ -73,7 +73,7 @@ namespace Fenvovan.Queries
             }
             var project = new Project
             {
-                ProjectName = model.ProjectName,
+                ProjectName = projectName,
                 StartDate = model.StartDate,
                 EndDate = model.EndDate,
                 BidStartDate = model.BidStartDate,

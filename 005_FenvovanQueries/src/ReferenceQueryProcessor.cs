@@ -90,32 +90,30 @@ namespace Fenvovan.Queries
             }
             else
             {
-                try
+                var UpdateReference = GetQuery().FirstOrDefault(x => x.Id == item.Id);
+                if (UpdateReference == null)
                 {
-                    var UpdateReference = GetQuery().FirstOrDefault(x => x.Id == item.Id);
-                    UpdateReference.Type = item.Type;
-                    UpdateReference.CompletedProject = item.CompletedProject;
-                    UpdateReference.IsFenvovanProject = item.IsFenvovanProject;
-                    UpdateReference.ProjectCity = item.ProjectCity;
-                    UpdateReference.ProjectCompletion = item.ProjectCompletion;
-                    UpdateReference.ProjectContactType = item.ProjectContactType;
-                    UpdateReference.ProjectDetail = item.ProjectDetail;
-                    UpdateReference.ProjectEmail = item.ProjectEmail;
-                    UpdateReference.ProjectFenvovanContact = item.ProjectFenvovanContact;
-                    UpdateReference.ProjectName = item.ProjectName;
-                    UpdateReference.ProjectPrice = item.ProjectPrice;
-                    UpdateReference.ProjectReference = item.ProjectReference;
-                    UpdateReference.ProjectState = item.ProjectState;
-                    UpdateReference.IsDeleted = false;
-                    UpdateReference.IsOneReference = item.IsOneReference;
-                    UpdateReference.IsNoReference = item.IsNoReference;
-                    UpdateReference.UpdatedDate = DateTime.Now;
-                    UpdateReference.UpdatedUser = item.UpdatedBy;
-                    await _uow.CommitAsync();
+                    throw new NotFoundException("Reference details not found");
                 }
-                catch (Exception)
-                {
-                }
+                UpdateReference.Type = item.Type;
+                UpdateReference.CompletedProject = item.CompletedProject;
+                UpdateReference.IsFenvovanProject = item.IsFenvovanProject;
+                UpdateReference.ProjectCity = item.ProjectCity;
+                UpdateReference.ProjectCompletion = item.ProjectCompletion;
+                UpdateReference.ProjectContactType = item.ProjectContactType;
+                UpdateReference.ProjectDetail = item.ProjectDetail;
+                UpdateReference.ProjectEmail = item.ProjectEmail;
+                UpdateReference.ProjectFenvovanContact = item.ProjectFenvovanContact;
+                UpdateReference.ProjectName = item.ProjectName;
+                UpdateReference.ProjectPrice = item.ProjectPrice;
+                UpdateReference.ProjectReference = item.ProjectReference;
+                UpdateReference.ProjectState = item.ProjectState;
+                UpdateReference.IsDeleted = false;
+                UpdateReference.IsOneReference = item.IsOneReference;
+                UpdateReference.IsNoReference = item.IsNoReference;
+                UpdateReference.UpdatedDate = DateTime.Now;
+                UpdateReference.UpdatedUser = item.UpdatedBy;
+                await _uow.CommitAsync();
                 
             }
             var result = _query.Get(item.CompanyId.Value);
@@ -126,7 +124,7 @@ namespace Fenvovan.Queries
                 SubContractorVendorID = org.VendorID.ToString();
             }
 
-            Reference submittedReference = GetQuery().FirstOrDefault(x => x.CompanyId == item.CompanyId);
+            Reference submittedReference = GetQuery().FirstOrDefault(x => x.Id == (item.Id == 0 ? Reference.Id : item.Id));
 
 
             return submittedReference;

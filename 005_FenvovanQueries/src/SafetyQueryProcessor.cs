@@ -324,28 +324,28 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+                    var request = _httpContextAccessor.HttpContext.Request;
+
+
+                    var absoluteUri = string.Concat(request.Scheme, "://", request.Host.ToUriComponent());
+
+                    filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + (safety.CompanyId).ToString() + "/Safety/" + filename;
+
+                    Files = new Files
+                    {
+                        SafetyId = safety.Id,
+                        Screen_Type = "Safety",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = System.DateTime.Now,
+                        UpdatedDate = System.DateTime.Now,
+                        CreateUser = "",
+                        UpdatedUser = ""
+                    };
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-                var request = _httpContextAccessor.HttpContext.Request;
-
-
-                var absoluteUri = string.Concat(request.Scheme, "://", request.Host.ToUriComponent());
-
-                filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + (safety.CompanyId).ToString() + "/Safety/" + filename;
-
-                Files = new Files
-                {
-                    SafetyId = safety.Id,
-                    Screen_Type = "Safety",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = System.DateTime.Now,
-                    UpdatedDate = System.DateTime.Now,
-                    CreateUser = "",
-                    UpdatedUser = ""
-                };
-                _uow.Add(Files);
-                await _uow.CommitAsync();
 
 
             }

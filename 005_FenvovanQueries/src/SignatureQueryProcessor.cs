@@ -145,29 +145,29 @@ namespace Fenvovan.Queries
                     {
                         await file.CopyToAsync(fileStream);
                     }
+                    // This needs an active HTTP request, because HttpContext is read without a null
+                    // check.
+                    var request = _httpContextAccessor.HttpContext.Request;
+                    var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
+                    // The link is built from scheme, host, the applicationIISName setting and the
+                    // download route. The setting has to end with "/" (or be empty) for the path to
+                    // join correctly, and a missing key makes ToString throw.
+                    filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + Signature.CompanyId.ToString() + "/Signature/" + filename;
+                    Files = new Files
+                    {
+                        SignatureId = Signature.Id,
+                        Screen_Type = "Signature",
+                        File_Type = FileType,
+                        File_Path = filePath,
+                        File_Name = file.FileName,
+                        CreatedDate = System.DateTime.Now,
+                        UpdatedDate = System.DateTime.Now,
+                        CreateUser = "",
+                        UpdatedUser = ""
+                    };
+                    _uow.Add(Files);
+                    await _uow.CommitAsync();
                 }
-                // This needs an active HTTP request, because HttpContext is read without a null
-                // check.
-                var request = _httpContextAccessor.HttpContext.Request;
-                var absoluteUri = request.Scheme + "://" + request.Host.ToUriComponent();
-                // The link is built from scheme, host, the applicationIISName setting and the
-                // download route. The setting has to end with "/" (or be empty) for the path to
-                // join correctly, and a missing key makes ToString throw.
-                filePath = absoluteUri + "/" + _Configuration["applicationIISName"].ToString() + "api/Download/DownloadPdfFile/" + Signature.CompanyId.ToString() + "/Signature/" + filename;
-                Files = new Files
-                {
-                    SignatureId = Signature.Id,
-                    Screen_Type = "Signature",
-                    File_Type = FileType,
-                    File_Path = filePath,
-                    File_Name = file.FileName,
-                    CreatedDate = System.DateTime.Now,
-                    UpdatedDate = System.DateTime.Now,
-                    CreateUser = "",
-                    UpdatedUser = ""
-                };
-                _uow.Add(Files);
-                await _uow.CommitAsync();
             }
             return Files;
         }

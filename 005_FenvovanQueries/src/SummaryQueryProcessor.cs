@@ -112,14 +112,14 @@ namespace Fenvovan.Queries
             return summary;
         }
         /// <summary>
-        /// The id is used both as CompanyId and as the Organization key. Summary rows here are not
-        /// filtered on IsDeleted.
+        /// The id is used both as CompanyId and as the Organization key. Deleted summary rows are
+        /// left out.
         /// </summary>
         public SummaryDTO GetSummaryDTOs(int id)
         {
             var overbillingBOC = 100;
             var fiveTimes = 5;
-            var summary = _uow.Query<Summary>().Where(s => s.CompanyId == id);
+            var summary = _uow.Query<Summary>().Where(s => s.CompanyId == id && !s.IsDeleted);
             // With the newest two by ApprovedDate, taking the last one that has a date gives the
             // previous approval when both rows are dated. When only one row is dated, it gives
             // that row.
@@ -279,10 +279,8 @@ namespace Fenvovan.Queries
                 organization.UpdatedDate = System.DateTime.Now;
                 organization.UpdatedUser = interimDTO.ModifiedBy;
                 _uow.Update(organization);
-                var saveOrganization = _uow.CommitAsync();
                 _uow.Update(interimReview);
-                var saveInterim= _uow.CommitAsync();
-                Task.WaitAll(saveOrganization, saveInterim);
+                _uow.Commit();
                 return true;
             }
             catch(Exception)

@@ -4,6 +4,7 @@ using Microsoft.Extensions.DependencyInjection;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -27,10 +28,14 @@ namespace Fenvovan.Tests
         public async Task Login_log_lists_the_last_logins_of_a_vendor()
         {
             await Api.SignedIn(_factory, "Oliver");
-            await Api.SignedIn(_factory, "Oliver");
-            var log = await Api.Json(await _factory.CreateClient().GetAsync("/api/LogInfo/1234567894/4104"));
+            var client = await Api.SignedIn(_factory, "Oliver");
+            var log = await Api.Json(await client.GetAsync("/api/LogInfo/1234567894/4104"));
             Assert.Equal(2, log.GetArrayLength());
             Assert.All(log.EnumerateArray(), l => Assert.Equal("Oliver", l.GetProperty("user").GetString()));
+            foreach (var route in new[] { "/api/LogInfo/1234567894/4104", "/api/LogInfo/GetResultInfo", "/api/LogInfo/GetDashboardCount" })
+            {
+                Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.CreateClient().GetAsync(route)).StatusCode);
+            }
         }
 
         [Fact]
@@ -41,7 +46,7 @@ namespace Fenvovan.Tests
             underReview["PreQualification_Status"] = "Under Risk Review I";
             var reviewId = await Organizations.Create(client, underReview);
             var ids = new List<int>();
-            foreach (var (vendor, months) in new[] { (4602, -2), (4603, 3) })
+            foreach (var (vendor, months) in new[] { (4602, -2), (4603, 3), (4604, 0) })
             {
                 var prequalified = Organizations.Profile(vendor, vendor, "Prequalified " + vendor);
                 prequalified["PreQualification_Status"] = "Reviewed & Prequalified";
@@ -52,29 +57,31 @@ namespace Fenvovan.Tests
                 var context = scope.ServiceProvider.GetRequiredService<FenvovanContext>();
                 context.Summary.Add(new Summary { CompanyId = ids[0], PrequalificationExpiryDate = DateTime.Now.AddMonths(-2) });
                 context.Summary.Add(new Summary { CompanyId = ids[1], PrequalificationExpiryDate = DateTime.Now.AddMonths(3) });
+                context.Summary.Add(new Summary { CompanyId = ids[2], PrequalificationExpiryDate = DateTime.Now.AddDays(10) });
                 context.SaveChanges();
             }
 
             var dashboard = await Api.Json(await client.GetAsync("/api/LogInfo/GetDashboardCount"));
             Assert.Equal(1, Count(dashboard, "Under Risk Review I"));
-            Assert.Equal(2, Count(dashboard, "Reviewed & Prequalified"));
+            Assert.Equal(3, Count(dashboard, "Reviewed & Prequalified"));
             Assert.Equal(1, Count(dashboard, "Expired"));
             Assert.Equal(1, Count(dashboard, "Upcoming Prequalification Renewal"));
             Assert.Equal(0, Count(dashboard, "Interim Review"));
-            Assert.Equal(3, Count(dashboard, "All Subcontractor"));
+            Assert.Equal(4, Count(dashboard, "All Subcontractor"));
             Assert.Equal(reviewId, dashboard.GetProperty("todos").EnumerateArray().Single().GetProperty("companyId").GetInt32());
 
             var counts = await Api.Json(await client.GetAsync("/api/LogInfo/GetResultInfo"));
-            Assert.Equal(3, counts.GetProperty("newsubContractor").GetInt32());
+            Assert.Equal(4, counts.GetProperty("newsubContractor").GetInt32());
             Assert.Equal(0, counts.GetProperty("completed").GetInt32());
         }
 
         [Fact]
         public async Task A_mail_is_sent_with_its_attachment_and_one_without_recipient_is_not()
         {
-            var client = _factory.CreateClient();
+            var client = await Api.SignedIn(_factory);
             _factory.Smtp.ClearReceivedEmail();
             var fields = new Dictionary<string, string> { ["ToEmail"] = "hugo@contoso.example.com", ["Subject"] = "Your prequalification", ["Body"] = "<p>Welcome</p>" };
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.CreateClient().PostAsync("/api/Mail/send", Api.Form(fields))).StatusCode);
             (await client.PostAsync("/api/Mail/send", Api.Form(fields, ("Attachments", "checklist.txt", "1. W9")))).EnsureSuccessStatusCode();
             var mail = _factory.Smtp.ReceivedEmail.Single();
             Assert.Equal("hugo@contoso.example.com", mail.ToAddresses.Single().Address);

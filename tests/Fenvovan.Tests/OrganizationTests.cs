@@ -65,8 +65,9 @@ namespace Fenvovan.Tests
             var link = (await Api.Json(await client.GetAsync($"/api/Organization/{id}")))[0].GetProperty("files")[0].GetProperty("file_Path").GetString();
             Assert.StartsWith($"http://localhost/api/Download/DownloadPdfFile/{id}/Organization/", link);
 
-            var download = await _factory.CreateClient().GetAsync(new Uri(link).AbsolutePath);
+            var download = await client.GetAsync(new Uri(link).AbsolutePath);
             Assert.Equal("the W9 text", await download.Content.ReadAsStringAsync());
+            Assert.Equal(HttpStatusCode.Unauthorized, (await _factory.CreateClient().GetAsync(new Uri(link).AbsolutePath)).StatusCode);
             Assert.Equal(HttpStatusCode.InternalServerError, (await client.GetAsync($"/api/Download/DownloadPdfFile/{id}/Organization/missing.txt")).StatusCode);
         }
 
@@ -132,6 +133,11 @@ namespace Fenvovan.Tests
             _factory.Smtp.ClearReceivedEmail();
             (await UpdateStatus(client, id, "RiskUser", "Additional Info Needed from Subcontractor", "the WIP report is missing")).EnsureSuccessStatusCode();
             Assert.Contains("the WIP report is missing", _factory.Smtp.ReceivedEmail.Single().MessageParts[0].BodyData);
+
+            _factory.Smtp.ClearReceivedEmail();
+            (await UpdateStatus(client, id, "RiskUser2", "Additional Info Needed from Subcontractor", "the bank letter is missing")).EnsureSuccessStatusCode();
+            Assert.Equal(new[] { "nina@northwind.example.com" }, Recipients());
+            Assert.Contains("the bank letter is missing", _factory.Smtp.ReceivedEmail.Single().MessageParts[0].BodyData);
 
             _factory.Smtp.ClearReceivedEmail();
             var approved = await Api.Json(await UpdateStatus(client, id, "RiskUser2", "Reviewed & Prequalified"));

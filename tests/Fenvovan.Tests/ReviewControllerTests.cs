@@ -1,3 +1,5 @@
+using Fenvovan.Data.Access.DAL;
+using Microsoft.Extensions.DependencyInjection;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -71,6 +73,7 @@ namespace Fenvovan.Tests
             await Api.Json(await client.PutAsJsonAsync("/api/Summary/" + summaryId, new { CompanyId = id, ProjectName = "Depot", DateOfSubFinancials = "2025-12-31", CSRTSingleLimit = 450000 }));
             Assert.Equal(450000m, (await Get(client, "/api/Summary/" + id)).GetProperty("summary").GetProperty("csrtSingleLimit").GetDecimal());
             (await client.DeleteAsync("/api/Summary/" + summaryId)).EnsureSuccessStatusCode();
+            Assert.Equal(0, (await Get(client, "/api/Summary/" + id)).GetProperty("summary").GetProperty("id").GetInt32());
 
             (await UpdateStatus(client, id, "Reviewed & Prequalified", "RiskUser2")).EnsureSuccessStatusCode();
             (await UpdateStatus(client, id, "Interim Review")).EnsureSuccessStatusCode();
@@ -89,8 +92,14 @@ namespace Fenvovan.Tests
             var reviewId = saved.GetProperty("id").GetInt32();
             Assert.Contains((await Get(client, "/api/InterimReview")).GetProperty("data").EnumerateArray(), r => r.GetProperty("id").GetInt32() == reviewId);
 
-            await Api.Json(await client.PutAsJsonAsync("/api/InterimReview/" + reviewId, new { CompanyID = id, TaxId = 12301, VendorId = 3302, ModifiedBy = "Lena" }));
+            await Api.Json(await client.PutAsJsonAsync("/api/InterimReview/" + reviewId, new { CompanyID = id, TaxId = 12301, VendorId = 3302, ModifiedBy = "Tom" }));
             Assert.Equal(3302, (await Get(client, "/api/InterimReview/" + reviewId))[0].GetProperty("vendorId").GetInt32());
+            using (var scope = _factory.Services.CreateScope())
+            {
+                var review = scope.ServiceProvider.GetRequiredService<FenvovanContext>().InterimReview.Single(r => r.Id == reviewId);
+                Assert.Equal("Lena Tom", $"{review.CreateUser} {review.UpdatedUser}");
+                Assert.True(review.CreatedDate < review.UpdatedDate);
+            }
 
             (await client.DeleteAsync("/api/InterimReview/" + reviewId)).EnsureSuccessStatusCode();
             Assert.Empty((await Get(client, "/api/InterimReview/" + reviewId)).EnumerateArray());

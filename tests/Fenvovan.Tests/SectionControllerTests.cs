@@ -97,6 +97,11 @@ namespace Fenvovan.Tests
 
             var saved = await Api.Json(await client.PostAsJsonAsync("/api/Reference", new { CompanyId = id, ProjectName = "Bridge", ProjectPrice = 120000 }));
             var referenceId = saved.GetProperty("id").GetInt32();
+            var second = await Api.Json(await client.PostAsJsonAsync("/api/Reference", new { CompanyId = id, ProjectName = "Tunnel" }));
+            var secondId = second.GetProperty("id").GetInt32();
+            Assert.NotEqual(referenceId, secondId);
+            Assert.Equal(secondId, (await Api.Json(await client.PostAsJsonAsync("/api/Reference", new { Id = secondId, CompanyId = id, ProjectName = "Long tunnel" }))).GetProperty("id").GetInt32());
+            Assert.False((await client.PostAsJsonAsync("/api/Reference", new { Id = secondId + 1000, CompanyId = id, ProjectName = "Lost" })).IsSuccessStatusCode);
             await Api.Json(await client.PutAsJsonAsync("/api/Reference/" + referenceId, new { CompanyId = id, ProjectName = "Harbour bridge", ProjectPrice = 120000 }));
 
             var read = await Get(client, "/api/Reference/" + id);
@@ -104,6 +109,7 @@ namespace Fenvovan.Tests
             Assert.Equal(120000m, read[0].GetProperty("projectPrice").GetDecimal());
 
             (await client.DeleteAsync("/api/Reference/" + referenceId)).EnsureSuccessStatusCode();
+            (await client.DeleteAsync("/api/Reference/" + secondId)).EnsureSuccessStatusCode();
             Assert.Empty((await Get(client, "/api/Reference/" + id)).EnumerateArray());
         }
 

@@ -1,3 +1,6 @@
+using Fenvovan.Data.Access.DAL;
+using Microsoft.Extensions.DependencyInjection;
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -21,6 +24,12 @@ namespace Fenvovan.Tests
         {
             var client = await Api.SignedIn(_factory, "Nina");
             return (client, await Organizations.Create(client, Organizations.Profile(vendorId, vendorId, "Section Co " + vendorId)));
+        }
+
+        private DateTime OtherCreatedDate(int otherId)
+        {
+            using var scope = _factory.Services.CreateScope();
+            return scope.ServiceProvider.GetRequiredService<FenvovanContext>().Other.Single(o => o.Id == otherId).CreatedDate;
         }
 
         private async Task<string> ScreenStatus(HttpClient client, int id, string section) =>
@@ -80,12 +89,14 @@ namespace Fenvovan.Tests
             var fields = new Dictionary<string, string> { ["CompanyId"] = id.ToString(), ["Is_Any_Limits"] = "no", ["Is_Suspended"] = "no" };
             var created = await Api.Json(await client.PostAsync("/api/Other", Api.Form(fields, ("Project_Details_Upload", "projects.xlsx", "projects"))));
             var otherId = created.GetProperty("id").GetInt32();
+            var createdDate = OtherCreatedDate(otherId);
             var read = (await Api.Json(await client.GetAsync($"/api/Other/{id}")))[0];
             Assert.Equal("Project_Details_Upload", read.GetProperty("files")[0].GetProperty("file_Type").GetString());
 
             fields["Is_Suspended"] = "yes";
             fields["Suspended_info"] = "2019, lifted";
             Assert.Equal("2019, lifted", (await Api.Json(await client.PutAsync($"/api/Other/{otherId}", Api.Form(fields)))).GetProperty("suspended_info").GetString());
+            Assert.Equal(createdDate, OtherCreatedDate(otherId));
             (await client.DeleteAsync($"/api/Other/{otherId}")).EnsureSuccessStatusCode();
             Assert.Equal(0, (await Api.Json(await client.GetAsync($"/api/Other/{id}"))).GetArrayLength());
         }
@@ -121,8 +132,9 @@ namespace Fenvovan.Tests
 
             fields["Comment"] = "Signed copy received";
             fields["UpdatedBy"] = "Tom";
+            fields["ExperienceId"] = "3";
             var updated = await Api.Json(await client.PutAsync($"/api/Comments/{commentId}", Api.Form(fields)));
-            Assert.Equal("Signed copy received Tom", $"{updated.GetProperty("comment")} {updated.GetProperty("updatedBy")}");
+            Assert.Equal("Signed copy received Tom 3", $"{updated.GetProperty("comment")} {updated.GetProperty("updatedBy")} {updated.GetProperty("experienceId")}");
             Assert.Contains((await Api.Json(await client.GetAsync("/api/Comments"))).GetProperty("data").EnumerateArray(),
                 c => c.GetProperty("id").GetInt32() == commentId && $"{c.GetProperty("createdBy")} {c.GetProperty("updatedBy")}" == "Rita Tom");
             (await client.DeleteAsync($"/api/Comments/{commentId}")).EnsureSuccessStatusCode();

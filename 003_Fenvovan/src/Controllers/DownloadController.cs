@@ -10,6 +10,7 @@ using System.IO;
 
 namespace Fenvovan.Controllers
 {
+    [Authorize]
     [Route("api/[controller]")]
     [ApiController]
     public class DownloadController : Controller

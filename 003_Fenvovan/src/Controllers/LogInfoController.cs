@@ -3,6 +3,7 @@ using Fenvovan.Data.Access;
 using Fenvovan.Filters;
 using Fenvovan.Maps;
 using Fenvovan.Queries;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.EntityFrameworkCore;
@@ -11,6 +12,7 @@ using System.Threading.Tasks;
 
 namespace Fenvovan.Controllers
 {
+    [Authorize]
     [ApiController]
     [Route("api/[controller]")]
     public class LogInfoController : ControllerBase

@@ -2,6 +2,7 @@ using Fenvovan.Api.Models;
 using Fenvovan.Maps;
 using Fenvovan.Queries;
 using Fenvovan.Service;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Threading.Tasks;
 
@@ -46,6 +47,7 @@ namespace Fenvovan.Controllers
             }                                        
             return Ok(response);            
         }
+        [Authorize]
         [HttpPost("addUser")]
         public int AddUser(UserDTO model)
         {            

@@ -1,9 +1,11 @@
 using Fenvovan.Api.Common.Email;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using System.Threading.Tasks;
 
 namespace Fenvovan.Controllers
 {
+    [Authorize]
     [Route("api/[controller]")]
     [ApiController]
     public class MailController : Controller

@@ -21,7 +21,7 @@ namespace Fenvovan.Service
          
         private List<UserDTO> _users = new List<UserDTO>
         {
-            new UserDTO { Id = 1, FirstName = "John1",Email="John1",LastName="John1",Username = "John1", Password = "test",CompanyName="c",TaxId="1234567894",VendorId="4104",UserType=Usertype.External.ToString(),Role = Role.Subcontractor.ToString() },
+            new UserDTO { Id = 13, FirstName = "John1",Email="John1",LastName="John1",Username = "John1", Password = "test",CompanyName="c",TaxId="1234567894",VendorId="4104",UserType=Usertype.External.ToString(),Role = Role.Subcontractor.ToString() },
             new UserDTO { Id = 1, FirstName = "Oliver",Email="Oliver",LastName="Brandt", Username = "Oliver", Password = "test",CompanyName="Example Works Inc",TaxId="1234567894",VendorId="4104",UserType=Usertype.External.ToString(),Role = Role.Subcontractor.ToString() },
             new UserDTO { Id = 2, FirstName = "Nina",Email="Nina",LastName="Ostrow", Username = "Nina", Password = "test",CompanyName="Northwind Builders",TaxId="1234567895",VendorId="4105",UserType=Usertype.External.ToString(),Role = Role.Subcontractor.ToString() },
             new UserDTO { Id = 3, FirstName = "Peter",Email="Peter",LastName="Klein",Username = "Peter", Password = "test",CompanyName="Fabrikam Construction",TaxId="1234567896",VendorId="4106",UserType=Usertype.External.ToString(),Role = Role.Subcontractor.ToString()},
@@ -44,17 +44,17 @@ namespace Fenvovan.Service
         
         public   void CreateUser(UserDTO model)
         {
-            var user = string.IsNullOrEmpty(model.VendorId) ? _users.SingleOrDefault(x => x.Email == model.Email) : _users.SingleOrDefault(x => x.VendorId == model.VendorId && x.TaxId == model.TaxId);
+            var user = string.IsNullOrEmpty(model.VendorId) ? _users.FirstOrDefault(x => x.Email == model.Email) : _users.FirstOrDefault(x => x.VendorId == model.VendorId && x.TaxId == model.TaxId);
             if (user == null)
             {
                 //We can assign role from model and based on role (Reguler user or admin) we assign the usertype accordingly.
                 if (string.IsNullOrEmpty(model.Role))
                 {
-                    _users.Add(new UserDTO { Id = _users.Max(a => a.Id) + 1, Email = model.Email, FirstName=model.FirstName,LastName=model.LastName,Username = model.Username, Password = "test", CompanyName = model.CompanyName, TaxId = model.TaxId, VendorId = model.VendorId, UserType = Usertype.External.ToString(), Role = Role.Subcontractor.ToString() });
+                    _users.Add(new UserDTO { Id = _users.Max(a => a.Id) + 1, Email = model.Email, FirstName=model.FirstName,LastName=model.LastName,Username = model.Username, Password = _appSettings.DefaultPassword, CompanyName = model.CompanyName, TaxId = model.TaxId, VendorId = model.VendorId, UserType = Usertype.External.ToString(), Role = Role.Subcontractor.ToString() });
                 }
                 else
                 {
-                    _users.Add(new UserDTO { Id = _users.Max(a => a.Id) + 1, Email = model.Email, FirstName = model.FirstName, LastName = model.LastName, Username = model.Username, Password = "test", CompanyName = model.CompanyName, TaxId = model.TaxId, VendorId = model.VendorId, UserType = Usertype.External.ToString(), Role = model.Role == "safety_mprequal" ? Role.SafetyUser.ToString() : model.Role == "risk_mprequal" ? Role.RiskUser.ToString() : model.Role == "admin_mprequal" ? Role.Admin.ToString() : Role.RiskUser2.ToString() });
+                    _users.Add(new UserDTO { Id = _users.Max(a => a.Id) + 1, Email = model.Email, FirstName = model.FirstName, LastName = model.LastName, Username = model.Username, Password = _appSettings.DefaultPassword, CompanyName = model.CompanyName, TaxId = model.TaxId, VendorId = model.VendorId, UserType = Usertype.Internal.ToString(), Role = model.Role == "safety_mprequal" ? Role.SafetyUser.ToString() : model.Role == "risk_mprequal" ? Role.RiskUser.ToString() : model.Role == "admin_mprequal" ? Role.Admin.ToString() : Role.RiskUser2.ToString() });
 
                 }
                 
