@@ -48,8 +48,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Comments> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
 
         private IQueryable<Comments> GetQuery()
@@ -102,7 +101,7 @@ namespace Fenvovan.Queries
             if (model.Attachment != null)
             {
                 File_Type = "Comment";
-                var item = await SaveFiles(model.Attachment, Comments, File_Type);
+                await SaveFiles(model.Attachment, Comments, File_Type);
             }
             return Comments;
 
@@ -135,7 +134,7 @@ namespace Fenvovan.Queries
             if (model.Attachment != null)
             {
                 File_Type = "Comment";
-                var item = await SaveFiles(model.Attachment, comments, File_Type);
+                await SaveFiles(model.Attachment, comments, File_Type);
             }
             return comments;
         }

@@ -26,8 +26,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Company> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
         private IQueryable<Company> GetQuery()
         {

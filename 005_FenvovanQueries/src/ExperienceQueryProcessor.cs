@@ -32,8 +32,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Experience> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
         private IQueryable<Experience> GetQuery()
         {
@@ -110,9 +109,7 @@ namespace Fenvovan.Queries
                 }
             }
 
-            Experience Reference1 = GetQuery().FirstOrDefault(x => x.Id == Experience.Id);
-
-            return (Reference1);
+            return GetQuery().FirstOrDefault(x => x.Id == Experience.Id);
         }
 
         public async Task<Experience> Update(int id, ExperienceDTO model, string RiskUserName, string RiskUserMail, string MBPLink)

@@ -31,8 +31,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Files> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
         private IQueryable<Files> GetQuery()
         {

@@ -45,9 +45,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Financial> Get()
         {
-            var query = GetQuery();
-
-            return query;
+            return GetQuery();
 
         }
 
@@ -124,26 +122,26 @@ namespace Fenvovan.Queries
             if (model.Internal_Balance_Upload != null)
             {
                 File_Type = "Internal_Balance_Upload";
-                var files = await SaveFiles(model.Internal_Balance_Upload, Financial,File_Type);
+                await SaveFiles(model.Internal_Balance_Upload, Financial,File_Type);
 
             }
             if (model.Internal_Profit_Upload != null)
             {
                 File_Type = "Internal_Profit_Upload";
-                var files = await SaveFiles(model.Internal_Profit_Upload, Financial,File_Type);
+                await SaveFiles(model.Internal_Profit_Upload, Financial,File_Type);
             }
             if (model.WIP_Upload != null)
 
             {
                 File_Type = "WIP_Upload";
-                var files = await SaveFiles(model.WIP_Upload, Financial, File_Type);
+                await SaveFiles(model.WIP_Upload, Financial, File_Type);
 
             }
 
             if (model.cpa_auditReviewed != null)
             {
                 File_Type = "CPA_Upload";
-                var files = await SaveFiles(model.cpa_auditReviewed, Financial, File_Type);
+                await SaveFiles(model.cpa_auditReviewed, Financial, File_Type);
 
             }
             var org = _query.Get(model.CompanyId);
@@ -193,26 +191,26 @@ namespace Fenvovan.Queries
             if (model.Internal_Balance_Upload != null)
             {
                 File_Type = "Internal_Balance_Upload";
-                var files = await SaveFiles(model.Internal_Balance_Upload, Financial, File_Type);
+                await SaveFiles(model.Internal_Balance_Upload, Financial, File_Type);
 
             }
             if (model.Internal_Profit_Upload != null)
             {
                 File_Type = "Internal_Profit_Upload";
-                var files = await SaveFiles(model.Internal_Profit_Upload, Financial, File_Type);
+                await SaveFiles(model.Internal_Profit_Upload, Financial, File_Type);
             }
             if (model.WIP_Upload != null)
 
             {
                 File_Type = "WIP_Upload";
-                var files = await SaveFiles(model.WIP_Upload, Financial, File_Type);
+                await SaveFiles(model.WIP_Upload, Financial, File_Type);
 
             }
 
             if (model.cpa_auditReviewed != null)
             {
                 File_Type = "CPA_Upload";
-                var files = await SaveFiles(model.cpa_auditReviewed, Financial, File_Type);
+                await SaveFiles(model.cpa_auditReviewed, Financial, File_Type);
 
             }
             var org = _query.Get(model.CompanyId);
@@ -279,14 +277,14 @@ namespace Fenvovan.Queries
         }
         public async Task Delete(int id)
         {
-            var Safety = GetQuery().FirstOrDefault(u => u.Id == id);
-            if (Safety == null)
+            var Financial = GetQuery().FirstOrDefault(u => u.Id == id);
+            if (Financial == null)
             {
                 throw new NotFoundException("Financial details not found");
             }
-            if (Safety.IsDeleted)
+            if (Financial.IsDeleted)
                 return;
-            Safety.IsDeleted = true;
+            Financial.IsDeleted = true;
             await _uow.CommitAsync();
         }
 

@@ -17,9 +17,7 @@ namespace Fenvovan.Queries
         }
         public IQueryable<Loginfo> Get()
         {
-            var query = GetQuery();
-
-            return query;
+            return GetQuery();
 
         }
 

@@ -51,8 +51,7 @@ namespace Fenvovan.Queries
             result.expiringThirtydays = 0;
             result.expiringNotstarted = 0;
 
-            List<OrgInfo> lstOrg = new List<OrgInfo>();
-            lstOrg = await _context.Organization.Where(a => (a.PreQualification_Status == "Under initial Risk review" || a.PreQualification_Status == "Under final Risk review" || a.PreQualification_Status == "Risk review Completed") && a.UpdatedDate >= DateTime.Now.AddDays(-30)).Select(a =>
+            List<OrgInfo> lstOrg = await _context.Organization.Where(a => (a.PreQualification_Status == "Under initial Risk review" || a.PreQualification_Status == "Under final Risk review" || a.PreQualification_Status == "Risk review Completed") && a.UpdatedDate >= DateTime.Now.AddDays(-30)).Select(a =>
             new OrgInfo
             {
                 CompanyName = a.CompanyName,
@@ -60,8 +59,7 @@ namespace Fenvovan.Queries
                 date = a.UpdatedDate
             }).ToListAsync();
 
-            List<OrgDetail> listTodo = new List<OrgDetail>();
-            listTodo = await _context.Organization.Where(a => a.PreQualification_Status == "Under initial Risk review" || a.PreQualification_Status == "Under final Risk review" || a.PreQualification_Status == "Risk review Completed").Select(a =>
+            List<OrgDetail> listTodo = await _context.Organization.Where(a => a.PreQualification_Status == "Under initial Risk review" || a.PreQualification_Status == "Under final Risk review" || a.PreQualification_Status == "Risk review Completed").Select(a =>
                 new OrgDetail
                 {
                     task = a.PreQualification_Status + " " + a.CompanyName,
@@ -81,12 +79,12 @@ namespace Fenvovan.Queries
         public async Task<DashboardResultDTO> GetDashboardCount()
         {
             string[] Allstatus = ("To complete prequalification,Prequal form submitted and under quality check,Additional Info Needed from Subcontractor,Under Risk Review I,Under Risk Review II,Reviewed & Prequalified,Upcoming Prequalification Renewal,Expired,Interim Review,").Split(",".ToCharArray());
-            string[] alluses = ("Under Risk Review I,Under Risk Review II,Prequal form submitted and under quality check,Interim Review").Split(",".ToCharArray());
+            string[] todoStatuses = ("Under Risk Review I,Under Risk Review II,Prequal form submitted and under quality check,Interim Review").Split(",".ToCharArray());
 
             DashboardResultDTO dr = new DashboardResultDTO();
 
             var subContractorList = _context.Organization.Where(s => s.IsDeleted == false);
-            var lst = await subContractorList
+            var StatusList = await subContractorList
                 .GroupBy(s => s.PreQualification_Status.Trim())
                 .Select(r =>
 
@@ -95,23 +93,22 @@ namespace Fenvovan.Queries
                     Status = r.Key,
                     SCount = r.Count()
                     }).ToListAsync();
-            var StatusList = lst;
-            int a = 0;
+            int allSubcontractorCount = 0;
             foreach (var Status in StatusList)
             {
                 Allstatus = Allstatus.Where(s => s != Status.Status).ToArray();
-                a = a + Status.SCount;
+                allSubcontractorCount = allSubcontractorCount + Status.SCount;
             }
 
             var PrequalRenewalsStatuses = _context.Organization.Where(s => s.PreQualification_Status == "Reviewed & Prequalified")
             .Join(_context.Summary.Where(s => s.IsDeleted == false), o => o.Id, i => i.CompanyId, (o, i) => i).ToList()
-            .Select(s => new { status = s.PrequalificationExpiryDate < DateTime.Now ? "Expired" : "Upcoming Prequalification Renewal", ExpiryData = s.PrequalificationExpiryDate }).ToList();
+            .Select(s => new { status = s.PrequalificationExpiryDate < DateTime.Now ? "Expired" : "Upcoming Prequalification Renewal", ExpiryDate = s.PrequalificationExpiryDate }).ToList();
             foreach (var s in Allstatus)
             {
                 if (s == "Upcoming Prequalification Renewal" || s == "Expired")
                 {
                     var Statuslst = PrequalRenewalsStatuses.Where(c => c.status == s);
-                    var count = s == "Expired" ? Statuslst.Count() : Statuslst.Where(d => d.ExpiryData < DateTime.Now.AddMonths(1)).Count();
+                    var count = s == "Expired" ? Statuslst.Count() : Statuslst.Where(d => d.ExpiryDate < DateTime.Now.AddMonths(1)).Count();
                     StatusList.Add(new StatusCountDTO() { Status = s, SCount = count });
 
 
@@ -123,7 +120,7 @@ namespace Fenvovan.Queries
 
             }
 
-            StatusList.Add(new StatusCountDTO() { Status = "All Subcontractor", SCount = a });
+            StatusList.Add(new StatusCountDTO() { Status = "All Subcontractor", SCount = allSubcontractorCount });
             dr.Statuses = StatusList.Where(a => a.Status != "").ToList();
 
 
@@ -131,7 +128,7 @@ namespace Fenvovan.Queries
 
 
 
-            dr.Todos = _context.Organization.OrderByDescending(s => s.UpdatedDate).Where(a => alluses.Any(b => b == a.PreQualification_Status))
+            dr.Todos = _context.Organization.OrderByDescending(s => s.UpdatedDate).Where(a => todoStatuses.Any(b => b == a.PreQualification_Status))
                 .Select(o =>
 
                    new ActionItemDTO()
@@ -178,7 +175,7 @@ namespace Fenvovan.Queries
             List<Reference> Reference = _context.Reference.Where(a => a.CompanyId == id && !a.IsDeleted).ToList();
             List<Personnel> Personnel = _context.Personnel.Include(x => x.Files.Where(z => !z.IsDeleted)).Where(a => a.CompanyId == id && !a.IsDeleted).ToList();
             var Surity = _context.Surety.Include(x => x.Files.Where(z => !z.IsDeleted)).FirstOrDefault(a => a.CompanyId == id && !a.IsDeleted);
-            var Singature = _context.Signature.Include(x => x.Files.Where(z => !z.IsDeleted)).FirstOrDefault(a => a.CompanyId == id && !a.IsDeleted);
+            var Signature = _context.Signature.Include(x => x.Files.Where(z => !z.IsDeleted)).FirstOrDefault(a => a.CompanyId == id && !a.IsDeleted);
             List<Risk> Risk = _context.Risk.Where(a => a.Id == id && !a.IsDeleted).ToList();
            
 
@@ -236,7 +233,7 @@ namespace Fenvovan.Queries
 
             result.Standing = Safety == null ? "Safety Program" : 
                     !Reference.Any() ? "References" : Financial == null ? "Financial Info" : !Personnel.Any() ? "Personnel & Management Approach" : !Experience.Any() ? "Relevant Experience"
-                        : Surity == null ? "Surety Information" : Singature == null ? "Signature" : "Safety Program" ;
+                        : Surity == null ? "Surety Information" : Signature == null ? "Signature" : "Safety Program" ;
 
             result.OrganizationStatus = (!string.IsNullOrEmpty(Organization.CompanyName)
                                         && !string.IsNullOrEmpty(Organization.Org_Type)
@@ -345,11 +342,11 @@ namespace Fenvovan.Queries
                     result.Safety = "Inprogress";
                 }
             }
-            result.Reference = Reference.Any() && Reference.Where(s => s.CompletedProject != "no").All(firstItem => !string.IsNullOrEmpty(firstItem.ProjectName)
-                                                                     && !string.IsNullOrEmpty(firstItem.ProjectDetail)
-                                                                     && !string.IsNullOrEmpty(firstItem.ProjectCity)
-                                                                     && !string.IsNullOrEmpty(firstItem.ProjectState)
-                                                                     && !string.IsNullOrEmpty(firstItem.ProjectFenvovanContact)
+            result.Reference = Reference.Any() && Reference.Where(s => s.CompletedProject != "no").All(reference => !string.IsNullOrEmpty(reference.ProjectName)
+                                                                     && !string.IsNullOrEmpty(reference.ProjectDetail)
+                                                                     && !string.IsNullOrEmpty(reference.ProjectCity)
+                                                                     && !string.IsNullOrEmpty(reference.ProjectState)
+                                                                     && !string.IsNullOrEmpty(reference.ProjectFenvovanContact)
                                                                      ) ? "Completed" : "Inprogress";
 
             if (Reference.Any(r => !r.IsOneReference && !r.IsNoReference))
@@ -531,7 +528,7 @@ namespace Fenvovan.Queries
 
             flag = false;
             result.Other = flag ? "Completed" : "Inprogress";
-            result.Signature = Singature != null ? Singature?.Files?.Count != 0 ? "Completed" : "Inprogress" : "Inprogress";
+            result.Signature = Signature != null ? Signature?.Files?.Count != 0 ? "Completed" : "Inprogress" : "Inprogress";
 
             var results = new List<Organization>();
             results.Add(result);
@@ -716,11 +713,11 @@ namespace Fenvovan.Queries
             }
 
 
-            result.Reference = Reference.Any() && Reference.Where(s => s.CompletedProject != "no").All(firstItem => !string.IsNullOrEmpty(firstItem.ProjectName)
-                                                                        && !string.IsNullOrEmpty(firstItem.ProjectDetail)
-                                                                        && !string.IsNullOrEmpty(firstItem.ProjectCity)
-                                                                        && !string.IsNullOrEmpty(firstItem.ProjectState)
-                                                                        && !string.IsNullOrEmpty(firstItem.ProjectFenvovanContact)
+            result.Reference = Reference.Any() && Reference.Where(s => s.CompletedProject != "no").All(reference => !string.IsNullOrEmpty(reference.ProjectName)
+                                                                        && !string.IsNullOrEmpty(reference.ProjectDetail)
+                                                                        && !string.IsNullOrEmpty(reference.ProjectCity)
+                                                                        && !string.IsNullOrEmpty(reference.ProjectState)
+                                                                        && !string.IsNullOrEmpty(reference.ProjectFenvovanContact)
                                                                         ) ? "Completed" : "Inprogress";
 
             if (Reference.Any(r => !r.IsOneReference && !r.IsNoReference))
@@ -911,7 +908,7 @@ namespace Fenvovan.Queries
                 .Where(x => !x.IsDeleted);
         }
 
-        private IQueryable<Risk> GetQuery1()
+        private IQueryable<Risk> GetRiskQuery()
         {
 
             return _uow.Query<Risk>().Where(x => !x.IsDeleted);
@@ -974,37 +971,25 @@ namespace Fenvovan.Queries
 
         public IQueryable<Risk> GetRisk(int id)
         {
-            var result = GetQuery1().Where(x => x.OrganizationId == id);
-
-
-            return result;
+            return GetRiskQuery().Where(x => x.OrganizationId == id);
 
         }
 
         public IQueryable<Financial> GetFinancial(int id)
         {
-            var result = Getfinance().Where(x => x.CompanyId == id);
-
-
-            return result;
+            return Getfinance().Where(x => x.CompanyId == id);
 
         }
 
         public IQueryable<Reference> GetReference(int id)
         {
-            var result = GetReference().Where(x => x.CompanyId == id);
-
-
-            return result;
+            return GetReference().Where(x => x.CompanyId == id);
 
         }
 
         public IQueryable<Safety> GetSafety(int id)
         {
-            var result = GetSafety().Where(x => x.CompanyId == id);
-
-
-            return result;
+            return GetSafety().Where(x => x.CompanyId == id);
 
         }
 
@@ -1092,7 +1077,7 @@ namespace Fenvovan.Queries
             {
                 // code for saving files
                 File_Type = "W9_Document_Attachment";
-                var files = await SaveFiles(model.W9_Document_Attachment, Organization, File_Type);
+                await SaveFiles(model.W9_Document_Attachment, Organization, File_Type);
             }
             return Organization;
 
@@ -1214,7 +1199,7 @@ namespace Fenvovan.Queries
             {
                 // code for saving files
                 File_Type = "W9_Document_Attachment";
-                var files = await SaveFiles(model.W9_Document_Attachment, Organization, File_Type);
+                await SaveFiles(model.W9_Document_Attachment, Organization, File_Type);
             }
             return Organization;
 
@@ -1230,9 +1215,8 @@ namespace Fenvovan.Queries
             string SubContractorVendorID = "";
             string SubContractorTaxID = "";
             string Status = "";
-            Risk Risk = new Risk();
+            Risk Risk;
 
-            Reference UpdateReferene = new Reference();
             var Organization = GetQuery().FirstOrDefault(x => x.Id == id);
 
             if (Organization == null)
@@ -1291,7 +1275,6 @@ namespace Fenvovan.Queries
                 var Reference = GetReference(id).Where(x => x.CompanyId == id);
                 if (Reference != null)
                 {
-                    var updatereference = GetReference(id);
                     await _uow.CommitAsync();
                 }
 

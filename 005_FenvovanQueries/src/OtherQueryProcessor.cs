@@ -46,8 +46,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public IQueryable<Other> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
 
         /// <summary>
@@ -56,8 +55,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         private IQueryable<Other> GetQuery()
         {
-            var query = _uow.Query<Other>().Where(x => !x.IsDeleted);
-            return query;
+            return _uow.Query<Other>().Where(x => !x.IsDeleted);
         }
 
         /// <summary>
@@ -67,8 +65,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public IQueryable<Other> Get(int id)
         {
-            var query = GetQuery().Where(x => x.CompanyId == id);
-            return query;
+            return GetQuery().Where(x => x.CompanyId == id);
         }
 
         /// <summary>
@@ -78,7 +75,6 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public async Task<Other> Create(OtherDTO model)
         {
-            string Savepath = _hostingEnvironment.ContentRootPath;
             string File_Type = "";
             var Other = new Other
             {
@@ -98,7 +94,7 @@ namespace Fenvovan.Queries
             if (model.Project_Details_Upload != null)
             {
                 File_Type = "Project_Details_Upload";
-                var Files = await SaveFiles(model.Project_Details_Upload, Other, File_Type);
+                await SaveFiles(model.Project_Details_Upload, Other, File_Type);
             }
             return Other;
         }
@@ -130,7 +126,7 @@ namespace Fenvovan.Queries
             if (model.Project_Details_Upload != null)
             {
                 File_Type = "Project_Details_Upload";
-                var Files = await SaveFiles(model.Project_Details_Upload, Other, File_Type);
+                await SaveFiles(model.Project_Details_Upload, Other, File_Type);
             }
             return Other;
         }

@@ -50,8 +50,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public IQueryable<Personnel> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
 
         /// <summary>
@@ -60,8 +59,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         private IQueryable<Personnel> GetQuery()
         {
-            var query = _uow.Query<Personnel>().Include(x => x.Files.Where(z=> z.IsDeleted == false)).Where(x => !x.IsDeleted);
-            return query;
+            return _uow.Query<Personnel>().Include(x => x.Files.Where(z=> z.IsDeleted == false)).Where(x => !x.IsDeleted);
         }
 
         /// <summary>
@@ -71,8 +69,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public IQueryable<Personnel> Get(int id)
         {
-            var query = GetQuery().Where(x => x.CompanyId == id);
-            return query;
+            return GetQuery().Where(x => x.CompanyId == id);
         }
 
         /// <summary>
@@ -82,7 +79,6 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public async Task<Personnel> Create(PersonnelDTO model)
         {
-            string Savepath = _hostingEnvironment.ContentRootPath;
             string File_Type = "";
             var Personnel = new Personnel
             {
@@ -116,7 +112,7 @@ namespace Fenvovan.Queries
             if (model.QCP_Attachment is not null)
             {
                 File_Type = "Quality_Control_Plan";
-                var Files = await SaveFiles(model.QCP_Attachment, Personnel,File_Type);
+                await SaveFiles(model.QCP_Attachment, Personnel,File_Type);
             }
             return Personnel;
         }
@@ -161,7 +157,7 @@ namespace Fenvovan.Queries
             if (model.QCP_Attachment is not null)
             {
                 File_Type = "Quality_Control_Plan";
-                var Files = await SaveFiles(model.QCP_Attachment, Personnel, File_Type);
+                await SaveFiles(model.QCP_Attachment, Personnel, File_Type);
             }
             return Personnel;
         }

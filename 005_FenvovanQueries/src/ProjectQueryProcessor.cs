@@ -29,8 +29,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public IQueryable<Project> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
 
         /// <summary>
@@ -39,8 +38,7 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         private IQueryable<Project> GetQuery()
         {
-            var query = _uow.Query<Project>().Where(x => !x.IsDeleted);
-            return query;
+            return _uow.Query<Project>().Where(x => !x.IsDeleted);
         }
 
         /// <summary>
@@ -50,12 +48,12 @@ namespace Fenvovan.Queries
         /// <returns></returns>
         public Project Get(int id)
         {
-            var query = GetQuery().FirstOrDefault(x => x.Id == id);
-            if (query == null)
+            var project = GetQuery().FirstOrDefault(x => x.Id == id);
+            if (project == null)
             {
                 throw new NotFoundException("Project is not found");
             }
-            return query;
+            return project;
         }
 
         /// <summary>

@@ -36,8 +36,7 @@ namespace Fenvovan.Queries
         }
         public IQueryable<Reference> Get()
         {
-            IQueryable<Reference> Reference = GetQuery();
-            return Reference;
+            return GetQuery();
         }
 
         private IQueryable<Reference> GetQuery()
@@ -48,8 +47,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Reference> Get(int id)
         {
-            IQueryable<Reference> Reference = GetQuery().Where(x => x.CompanyId == id);
-            return Reference;
+            return GetQuery().Where(x => x.CompanyId == id);
         }
         public async Task<Reference> Create(ReferenceDTO item)
         {

@@ -60,36 +60,36 @@ namespace Fenvovan.Queries
             var yearTwo = _uow.Query<SafetyCalculation>().FirstOrDefault(a => a.CompanyId == model.CompanyId && a.Year == model.Year - 2);
             if (yearTwo == null)
             {
-                var safetyOneCal = new SafetyCalculation();
-                safetyOneCal = mapDtoEntity(model, safetyOneCal);
-                safetyOneCal.SafetyOfficer = "";
-                safetyOneCal.SafetyProgram = "";
-                safetyOneCal.DrugAlcoholPolicy = "";
-                safetyOneCal.Year = model.Year - 2;
-                safetyOneCal.EMR = model.EMR2;
-                safetyOneCal.TRIR = model.TRIR1;
-                safetyOneCal.CreatedDate = DateTime.Now;
-                safetyOneCal.UpdatedDate = DateTime.Now;
-                safetyOneCal.UpdatedUser = "";
-                safetyOneCal.CreateUser = "";
-                _uow.Add(safetyOneCal);
+                var safetyTwoCal = new SafetyCalculation();
+                safetyTwoCal = mapDtoEntity(model, safetyTwoCal);
+                safetyTwoCal.SafetyOfficer = "";
+                safetyTwoCal.SafetyProgram = "";
+                safetyTwoCal.DrugAlcoholPolicy = "";
+                safetyTwoCal.Year = model.Year - 2;
+                safetyTwoCal.EMR = model.EMR2;
+                safetyTwoCal.TRIR = model.TRIR1;
+                safetyTwoCal.CreatedDate = DateTime.Now;
+                safetyTwoCal.UpdatedDate = DateTime.Now;
+                safetyTwoCal.UpdatedUser = "";
+                safetyTwoCal.CreateUser = "";
+                _uow.Add(safetyTwoCal);
             }
             var yearThree = _uow.Query<SafetyCalculation>().FirstOrDefault(a => a.CompanyId == model.CompanyId && a.Year == model.Year - 3);
             if (yearThree == null)
             {
-                var safetyOneCal = new SafetyCalculation();
-                safetyOneCal = mapDtoEntity(model, safetyOneCal);
-                safetyOneCal.SafetyOfficer = "";
-                safetyOneCal.SafetyProgram = "";
-                safetyOneCal.DrugAlcoholPolicy = "";
-                safetyOneCal.Year = model.Year - 3;
-                safetyOneCal.EMR = 0;
-                safetyOneCal.TRIR = model.TRIR2;
-                safetyOneCal.CreatedDate = DateTime.Now;
-                safetyOneCal.UpdatedDate = DateTime.Now;
-                safetyOneCal.UpdatedUser = "";
-                safetyOneCal.CreateUser = "";
-                _uow.Add(safetyOneCal);
+                var safetyThreeCal = new SafetyCalculation();
+                safetyThreeCal = mapDtoEntity(model, safetyThreeCal);
+                safetyThreeCal.SafetyOfficer = "";
+                safetyThreeCal.SafetyProgram = "";
+                safetyThreeCal.DrugAlcoholPolicy = "";
+                safetyThreeCal.Year = model.Year - 3;
+                safetyThreeCal.EMR = 0;
+                safetyThreeCal.TRIR = model.TRIR2;
+                safetyThreeCal.CreatedDate = DateTime.Now;
+                safetyThreeCal.UpdatedDate = DateTime.Now;
+                safetyThreeCal.UpdatedUser = "";
+                safetyThreeCal.CreateUser = "";
+                _uow.Add(safetyThreeCal);
             }
 
          
@@ -101,14 +101,14 @@ namespace Fenvovan.Queries
         }
         public async Task Delete(int id)
         {
-            var financialCal = Get().FirstOrDefault(u => u.Id == id);
-            if (financialCal == null)
+            var safetyCal = Get().FirstOrDefault(u => u.Id == id);
+            if (safetyCal == null)
             {
                 throw new NotFoundException("Financial calculation details not found");
             }
 
-            if (financialCal.IsDeleted) return;
-            financialCal.IsDeleted = true;
+            if (safetyCal.IsDeleted) return;
+            safetyCal.IsDeleted = true;
             await _uow.CommitAsync();
         }
 
@@ -141,19 +141,19 @@ namespace Fenvovan.Queries
         public async Task<SafetyCalculation> Update(int id, SafetyCalculationDTO model)
         {
 
-            var financialCal = Get().FirstOrDefault(u => u.Id == id);
-            if (financialCal == null)
+            var safetyCal = Get().FirstOrDefault(u => u.Id == id);
+            if (safetyCal == null)
             {
                 throw new NotFoundException("Financial calculation details not found");
             }
-            financialCal = mapDtoEntity(model, financialCal);
-            financialCal.TRIR = 0;
+            safetyCal = mapDtoEntity(model, safetyCal);
+            safetyCal.TRIR = 0;
 
-            _uow.Update(financialCal);
+            _uow.Update(safetyCal);
 
             await _uow.CommitAsync();
 
-            var secondyear = Get().FirstOrDefault(a => a.CompanyId == financialCal.CompanyId && a.Year == model.Year - 1);
+            var secondyear = Get().FirstOrDefault(a => a.CompanyId == safetyCal.CompanyId && a.Year == model.Year - 1);
             if (secondyear != null)
             {
                 secondyear.EMR = model.EMR1;
@@ -163,7 +163,7 @@ namespace Fenvovan.Queries
                 _uow.Update(secondyear);
                 await _uow.CommitAsync();
             }
-            var thirdyear = Get().FirstOrDefault(a => a.CompanyId == financialCal.CompanyId && a.Year == model.Year - 2);
+            var thirdyear = Get().FirstOrDefault(a => a.CompanyId == safetyCal.CompanyId && a.Year == model.Year - 2);
             if (thirdyear != null)
             {
                 thirdyear.EMR = model.EMR2;
@@ -174,7 +174,7 @@ namespace Fenvovan.Queries
                 await _uow.CommitAsync();
             }
 
-            var fourthyear = Get().FirstOrDefault(a => a.CompanyId == financialCal.CompanyId && a.Year == model.Year - 3);
+            var fourthyear = Get().FirstOrDefault(a => a.CompanyId == safetyCal.CompanyId && a.Year == model.Year - 3);
             if (fourthyear != null)
             {
                 fourthyear.TRIR = model.TRIR2;
@@ -183,15 +183,14 @@ namespace Fenvovan.Queries
                 _uow.Update(fourthyear);
                 await _uow.CommitAsync();
             }
-            return financialCal;
+            return safetyCal;
         }
 
         public IQueryable<SafetyCalculationDTO> GetFinancialStatementByCompanyId(int companyId)
         {
 
-            DateTime date = Convert.ToDateTime($"{DateTime.Now.Year}-01-01");
-            var companies = _uow.Query<SafetyCalculation>().Where(s => s.CompanyId == companyId);
-            var companiesJoin = (from model in companies
+            var calculations = _uow.Query<SafetyCalculation>().Where(s => s.CompanyId == companyId);
+            var statements = (from model in calculations
                                  select new SafetyCalculationDTO
                                  {
                                      Id = model.Id,
@@ -216,7 +215,7 @@ namespace Fenvovan.Queries
                                      Year = model.Year
                                  }).OrderByDescending(s => s.Year);
 
-            return companiesJoin;
+            return statements;
         }
       
         private SafetyCalculation mapDtoEntity(SafetyCalculationDTO model, SafetyCalculation safety)

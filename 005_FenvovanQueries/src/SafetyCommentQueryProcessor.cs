@@ -50,8 +50,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<SafetyComment> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
         private IQueryable<SafetyComment> GetQuery()
         {
@@ -59,13 +58,11 @@ namespace Fenvovan.Queries
         }
         public IQueryable<SafetyComment> Get(int id)
         {
-            var query = GetQuery().Where(x => x.CompanyId == id);
-            return query;
+            return GetQuery().Where(x => x.CompanyId == id);
         }
         public async Task<SafetyComment> Create(SafetyCommentDTO model)
         {
-            var Savepath = _hostingEnvironment.ContentRootPath;
-            var Safety = new SafetyComment
+            var safetyComment = new SafetyComment
             {
                 CompanyId = model.CompanyId,
                 IsDeleted = false,
@@ -87,41 +84,41 @@ namespace Fenvovan.Queries
                 comment = model.comment,
                 overallNotecomment = model.overallNotecomment
             };
-            _uow.Add(Safety);
+            _uow.Add(safetyComment);
             await _uow.CommitAsync();
-                return Safety;
+                return safetyComment;
         }
         public async Task<SafetyComment> Update(int id, SafetyCommentDTO model)
         {
-            var Safety = GetQuery().FirstOrDefault(x=>x.Id == id);
-            if (Safety == null) throw new NotFoundException("Safety details not found");
-            Safety.UpdatedDate = System.DateTime.Now;
-            Safety.UpdatedUser = model.UpdatedBy;
-            Safety.safety_officer = model.safety_officer;
-            Safety.safety_program = model.safety_program;
-            Safety.drug_alcohol = model.drug_alcohol;
-            Safety.emr_currentyear = model.emr_currentyear;
-            Safety.emr_lastyear = model.emr_lastyear;
-            Safety.emr_twoyear = model.emr_twoyear;
-            Safety.trir_lastyear = model.trir_lastyear;
-            Safety.trir_twoyear = model.trir_twoyear;
-            Safety.trir_threeyear = model.trir_threeyear;
-            Safety.grade_safety = model.grade_safety;
-            Safety.grade_valuecomment = model.grade_valuecomment;
-            Safety.comment = model.comment;
-            Safety.overallNotecomment = model.overallNotecomment;
-            _uow.Update(Safety);
+            var safetyComment = GetQuery().FirstOrDefault(x=>x.Id == id);
+            if (safetyComment == null) throw new NotFoundException("Safety details not found");
+            safetyComment.UpdatedDate = System.DateTime.Now;
+            safetyComment.UpdatedUser = model.UpdatedBy;
+            safetyComment.safety_officer = model.safety_officer;
+            safetyComment.safety_program = model.safety_program;
+            safetyComment.drug_alcohol = model.drug_alcohol;
+            safetyComment.emr_currentyear = model.emr_currentyear;
+            safetyComment.emr_lastyear = model.emr_lastyear;
+            safetyComment.emr_twoyear = model.emr_twoyear;
+            safetyComment.trir_lastyear = model.trir_lastyear;
+            safetyComment.trir_twoyear = model.trir_twoyear;
+            safetyComment.trir_threeyear = model.trir_threeyear;
+            safetyComment.grade_safety = model.grade_safety;
+            safetyComment.grade_valuecomment = model.grade_valuecomment;
+            safetyComment.comment = model.comment;
+            safetyComment.overallNotecomment = model.overallNotecomment;
+            _uow.Update(safetyComment);
             await _uow.CommitAsync();
 
-            return Safety;
+            return safetyComment;
         }
         public async Task Delete(int id)
         {
-            var Safety =  GetQuery().FirstOrDefault(u => u.Id == id);
-            if (Safety == null) throw new NotFoundException("Safety details not found");
-            if (Safety.IsDeleted) return;
+            var safetyComment =  GetQuery().FirstOrDefault(u => u.Id == id);
+            if (safetyComment == null) throw new NotFoundException("Safety details not found");
+            if (safetyComment.IsDeleted) return;
 
-            Safety.IsDeleted = true;
+            safetyComment.IsDeleted = true;
 
             await _uow.CommitAsync();
         }

@@ -48,8 +48,7 @@ namespace Fenvovan.Queries
 
         public IQueryable<Safety> Get()
         {
-            var query = GetQuery();
-            return query;
+            return GetQuery();
         }
         private IQueryable<Safety> GetQuery()
         {
@@ -57,12 +56,10 @@ namespace Fenvovan.Queries
         }
         public IQueryable<Safety> Get(int id)
         {
-            var query = GetQuery().Where(x => x.CompanyId == id);
-            return query;
+            return GetQuery().Where(x => x.CompanyId == id);
         }
         public async Task<Safety> Create(SafetyDTO model, string SafetyUserName, string SafetyUserMail, string RiskUserName, string RiskUserMail, string MBPLink)
         {
-            var Savepath = _hostingEnvironment.ContentRootPath;
             string File_Type = "";
             string mailcontent = "";
             string SubContractorName = "";
@@ -102,32 +99,32 @@ namespace Fenvovan.Queries
             if (model.Safety_Program_Upload != null)
             {
                 File_Type = "Safety_Program_Upload";
-                var item = await SaveFiles(model.Safety_Program_Upload, Safety, File_Type);
+                await SaveFiles(model.Safety_Program_Upload, Safety, File_Type);
             }
             if (model.Drug_Testing_Upload != null)
             {
                 File_Type = "Drug_Testing_Upload";
-                var item = await SaveFiles(model.Drug_Testing_Upload, Safety, File_Type);
+                await SaveFiles(model.Drug_Testing_Upload, Safety, File_Type);
             }
             if (model.OSHA_LastYear_Upload != null)
             {
                 File_Type = "OSHA_LastYear_Upload";
-                var item = await SaveFiles(model.OSHA_LastYear_Upload, Safety, File_Type);
+                await SaveFiles(model.OSHA_LastYear_Upload, Safety, File_Type);
             }
             if (model.OSHA_TwoYears_Upload != null)
             {
                 File_Type = "OSHA_TwoYears_Upload";
-                var item = await SaveFiles(model.OSHA_TwoYears_Upload, Safety, File_Type);
+                await SaveFiles(model.OSHA_TwoYears_Upload, Safety, File_Type);
             }
             if (model.OSHA_ThreeYears_Upload != null)
             {
                 File_Type = "OSHA_ThreeYears_Upload";
-                var item = await SaveFiles(model.OSHA_ThreeYears_Upload, Safety, File_Type);
+                await SaveFiles(model.OSHA_ThreeYears_Upload, Safety, File_Type);
             }
             if (model.EMR_Verification_Upload != null)
             {
                 File_Type = "EMR_Verification_Upload";
-                var item = await SaveFiles(model.EMR_Verification_Upload, Safety, File_Type);
+                await SaveFiles(model.EMR_Verification_Upload, Safety, File_Type);
             }
             var organisation = _query.Get(model.CompanyId);
             foreach (Organization org in organisation)
@@ -217,32 +214,32 @@ namespace Fenvovan.Queries
             if (model.Safety_Program_Upload != null)
             {
                 File_Type = "Safety_Program_Upload";
-                var item = await SaveFiles(model.Safety_Program_Upload, Safety, File_Type);
+                await SaveFiles(model.Safety_Program_Upload, Safety, File_Type);
             }
             if (model.Drug_Testing_Upload != null)
             {
                 File_Type = "Drug_Testing_Upload";
-                var item = await SaveFiles(model.Drug_Testing_Upload, Safety, File_Type);
+                await SaveFiles(model.Drug_Testing_Upload, Safety, File_Type);
             }
             if (model.OSHA_LastYear_Upload != null)
             {
                 File_Type = "OSHA_LastYear_Upload";
-                var item = await SaveFiles(model.OSHA_LastYear_Upload, Safety, File_Type);
+                await SaveFiles(model.OSHA_LastYear_Upload, Safety, File_Type);
             }
             if (model.OSHA_TwoYears_Upload != null)
             {
                 File_Type = "OSHA_TwoYears_Upload";
-                var item = await SaveFiles(model.OSHA_TwoYears_Upload, Safety, File_Type);
+                await SaveFiles(model.OSHA_TwoYears_Upload, Safety, File_Type);
             }
             if (model.OSHA_ThreeYears_Upload != null)
             {
                 File_Type = "OSHA_ThreeYears_Upload";
-                var item = await SaveFiles(model.OSHA_ThreeYears_Upload, Safety, File_Type);
+                await SaveFiles(model.OSHA_ThreeYears_Upload, Safety, File_Type);
             }
             if (model.EMR_Verification_Upload != null)
             {
                 File_Type = "EMR_Verification_Upload";
-                var item = await SaveFiles(model.EMR_Verification_Upload, Safety, File_Type);
+                await SaveFiles(model.EMR_Verification_Upload, Safety, File_Type);
             }
             var organisation = _query.Get(model.CompanyId);
             foreach (Organization org in organisation)

@@ -53,7 +53,6 @@ namespace Fenvovan.Queries
         public async Task<Signature> Create(SignatureDTO model)
         {
 
-            var Savepath = _hostingEnvironment.ContentRootPath;
             var File_Type = "";
 
             Signature Signature = new Signature
@@ -72,7 +71,7 @@ namespace Fenvovan.Queries
             if (model.Signature_Upload != null)
             {
                 File_Type = "Signature_Upload";
-                var test = await SaveFiles(model.Signature_Upload, Signature, File_Type);
+                await SaveFiles(model.Signature_Upload, Signature, File_Type);
             }
             return Signature;
         }
@@ -95,7 +94,7 @@ namespace Fenvovan.Queries
             if (model.Signature_Upload != null)
             {
                 File_Type = "Signature_Upload";
-                var test = await SaveFiles(model.Signature_Upload, Signature, File_Type);
+                await SaveFiles(model.Signature_Upload, Signature, File_Type);
             }
             return Signature;
         }

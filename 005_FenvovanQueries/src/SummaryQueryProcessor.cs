@@ -125,7 +125,7 @@ namespace Fenvovan.Queries
             // that row.
             var approvedSummaryLast2 = summary.OrderByDescending(s => s.ApprovedDate).Take(2);
             var approvedSummaryLast = approvedSummaryLast2.LastOrDefault(s=>s.ApprovedDate.HasValue);
-            Summary summaryData = new Summary();
+            Summary summaryData;
             var personnel = _uow.Query<Personnel>().Where(s => s.CompanyId == id).FirstOrDefault();
             var org = _uow.Query<Organization>().Where(s => s.Id == id).FirstOrDefault();
             var safetyCalc = _uow.Query<SafetyCalculation>().Where(s => s.CompanyId == id && s.SafetyApproved== true).OrderByDescending(s=>s.Year).FirstOrDefault();
