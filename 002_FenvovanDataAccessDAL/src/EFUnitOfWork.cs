@@ -127,10 +127,10 @@ namespace Fenvovan.Data.Access.DAL
         /// Tracks the entity as unchanged, so SaveChanges writes nothing for it unless its
         /// properties change afterwards.
         /// </summary>
-        public void Attach<T>(T newUser) where T : class
+        public void Attach<T>(T obj) where T : class
         {
             DbSet<T> dbSet = _context.Set<T>();
-            dbSet.Attach(newUser);
+            dbSet.Attach(obj);
         }
         /// <summary>
         /// Only drops the reference. Any later call on this instance throws NullReferenceException.

@@ -154,10 +154,10 @@ namespace Fenvovan
 				.Where(t => t.GetTypeInfo().GetCustomAttribute<System.Runtime.CompilerServices.CompilerGeneratedAttribute>() == null)
 				.ToArray();
 
-			foreach (var exampleProcessorTypeType in exampleProcessorTypes)
+			foreach (var processorType in exampleProcessorTypes)
 			{
-				var interfaceType = exampleProcessorTypeType.GetTypeInfo().GetInterfaces().First();
-				services.AddScoped(interfaceType, exampleProcessorTypeType);
+				var interfaceType = processorType.GetTypeInfo().GetInterfaces().First();
+				services.AddScoped(interfaceType, processorType);
 			}
 		}
 	}

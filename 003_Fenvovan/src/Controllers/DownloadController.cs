@@ -47,7 +47,6 @@ namespace Fenvovan.Controllers
         [Route("DownloadPdfFile/{id}/{ScreenName}/{FileName}")]
         public FileContentResult DownloadPdfFile(int id, string ScreenName, string FileName)
         {
-            var fileName1 = FileName;
             var documentsPath = Path.GetFullPath(_hostingEnvironment.ContentRootPath + @"\Documents\");
             // Path.Combine joins the file name as the upload did: with "\" on Windows, "/" elsewhere.
             var filePath = Path.GetFullPath(Path.Combine(documentsPath + id.ToString() + @"\" + ScreenName, FileName));
@@ -59,7 +58,7 @@ namespace Fenvovan.Controllers
 
             var file = System.IO.File.ReadAllBytes(filePath);
 
-            return (File(file, "application/octet-stream", fileName1));
+            return (File(file, "application/octet-stream", FileName));
 
         }
     }

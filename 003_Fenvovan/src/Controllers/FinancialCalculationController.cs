@@ -48,10 +48,10 @@ namespace Fenvovan.Controllers
         public IQueryable<FinancialCalculationDTO> GetStatementByCompanyId(int id)
         {
             var Records = _query.GetFinancialStatementByCompanyId(id, 0).Take(4).ToList();
-            var Datas = generateFical(Records, id);
+            var Datas = generateFiscalYears(Records, id);
             return Datas.AsQueryable();
         }
-        private List<FinancialCalculationDTO> generateFical(List<FinancialCalculationDTO> model, int id, bool isInterim = false)
+        private List<FinancialCalculationDTO> generateFiscalYears(List<FinancialCalculationDTO> model, int id, bool isInterim = false)
         {
             var prequalificationExpiryDate = _summaryQueryProcessor.Get(id).OrderByDescending(a => a.PrequalificationExpiryDate).FirstOrDefault();
             var financial = _query.GetFinancialStatementByCompanyId(id, 0).FirstOrDefault();
@@ -101,7 +101,7 @@ namespace Fenvovan.Controllers
             var Records = _query.GetFinancialStatementByCompanyId(id, 0).Take(4).ToList();
             var interimStatement = _query.GetFinancialStatementByCompanyId(id, 1).FirstOrDefault();
             if (interimStatement != null) Records.Add(interimStatement);
-            var Datas = generateFical(Records, id, true);
+            var Datas = generateFiscalYears(Records, id, true);
             return Datas.AsQueryable();
         }
 

@@ -37,16 +37,16 @@ namespace Fenvovan.Controllers
         [QueryableResult]
         public IQueryable<FinancialDTO> Get()
         {
-            var companies = _query.Get();
-            return _mapper.Map<Data.Model.Financial, FinancialDTO>(companies);
+            var records = _query.Get();
+            return _mapper.Map<Data.Model.Financial, FinancialDTO>(records);
         }
 
         [HttpGet("{id}")]
         public IQueryable<FinancialDTO> Get(int id)
         {
-            var company = _query.Get(id).FirstOrDefault();
+            var record = _query.Get(id).FirstOrDefault();
             FinancialDTO model = new FinancialDTO();
-            if (company != null) _mapper.Map(company, model);
+            if (record != null) _mapper.Map(record, model);
             return new FinancialDTO[] { model }.AsQueryable();
         }
 

@@ -35,15 +35,15 @@ namespace Fenvovan.Controllers
         [QueryableResult]
         public IQueryable<OtherDTO> Get()
         {
-            var companies = _query.Get();
-            return _mapper.Map<Data.Model.Other, OtherDTO>(companies);
+            var records = _query.Get();
+            return _mapper.Map<Data.Model.Other, OtherDTO>(records);
         }
 
         [HttpGet("{id}")]
         public IQueryable<OtherDTO> Get(int id)
         {
-            var companies = _query.Get(id);
-            return _mapper.Map<Data.Model.Other, OtherDTO>(companies);
+            var records = _query.Get(id);
+            return _mapper.Map<Data.Model.Other, OtherDTO>(records);
         }
         [HttpPost]
         [ValidateModel]
