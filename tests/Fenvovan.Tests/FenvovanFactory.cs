@@ -29,7 +29,7 @@ namespace Fenvovan.Tests
         public FenvovanFactory()
         {
             Directory.CreateDirectory(ContentRoot);
-            var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../003_Fenvovan"));
+            var project = Path.GetFullPath(Path.Combine(AppContext.BaseDirectory, "../../../../../Fenvovan"));
             foreach (var file in Directory.GetFiles(project, "appsettings*.json"))
             {
                 File.Copy(file, Path.Combine(ContentRoot, Path.GetFileName(file)));
