@@ -12,7 +12,7 @@ using Xunit;
 namespace Fenvovan.Tests
 {
     /// <summary>
-    /// Job 15: POST api/FinancialCalculate runs the stored procedures (on the stand-in, their bodies), which
+    /// POST api/FinancialCalculate runs the stored procedures (on the stand-in, their bodies), which
     /// fill the ratios, scores and grades of the statements of one TaxId, VendorId and date. Each test uses
     /// companies of its own; a company's VendorId and CompanyId are its number, its TaxId 900000000 + number.
     /// </summary>
